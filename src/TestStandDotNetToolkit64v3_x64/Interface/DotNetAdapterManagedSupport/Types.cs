@@ -1,0 +1,51 @@
+using System;
+
+namespace DotNetAdapterManagedSupport
+{
+    [Serializable]
+    public enum TSDotNetClassTypes
+    {
+        Class,
+        AbstractClass,
+        Struct,
+        Interface
+    }
+
+    [Serializable]
+    public enum TSDotNetMemberTypes
+    {
+        Constructor,
+        Method,
+        SetProperty,
+        GetProperty,
+        SetField,
+        GetField,
+        CreateRemote,
+        UseExisting
+    }
+
+    [Serializable]
+    public enum TSDisposeType
+    {
+        None,
+        Normal,
+        ArrayAware
+    }
+
+    [Flags]
+    [Serializable]
+    public enum TSDoDotNetGarbageCollectionOptions
+    {
+        Async = 1
+    }
+
+    [Flags]
+    [Serializable]
+    public enum TSSpecificationMatchingOptions
+    {
+        Strict = 1,
+        UpdateTemporaryInfo = 2,
+        ForRuntime = 4,
+        ThrowErrorForUnsupportedTypes = 8
+    }
+}

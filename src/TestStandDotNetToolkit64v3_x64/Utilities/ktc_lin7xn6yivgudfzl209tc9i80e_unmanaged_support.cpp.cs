@@ -1,0 +1,127 @@
+using System;
+using System.Reflection;
+using System.Runtime.InteropServices;
+
+namespace DotNetAdapterManagedSupport
+{
+    internal partial class ThisPtrHolder : IDisposable
+    {
+        public TSAssemblyInfo mStructAssemblyInfo;
+
+        public TSStructDefInfo mStructDefInfo;
+
+        public CallManager mCallManager;
+
+        public FieldInfo mFieldInfoIfStructIsFromFieldGet;
+
+        public object mFieldOwnerInstance;
+
+        public object mThisPtrAsDotNetObject;
+
+        public unsafe DotNetArgumentsWrapper mAPIArgumentsWrapper;
+
+        public IntPtr mUnmanagedData;
+
+        private unsafe void DeleteUnmanagedData()
+        {
+            UnmanagedDataForThisPtrHolder* ptr = (UnmanagedDataForThisPtrHolder*)((void*)this.mUnmanagedData);
+            if (ptr != null)
+            {
+                Module1.bsf(ptr);
+                Module1.delete((void*)ptr, 24U);
+            }
+        }
+
+        public unsafe void Clear()
+        {
+            UnmanagedDataForThisPtrHolder* ptr = (UnmanagedDataForThisPtrHolder*)((void*)this.mUnmanagedData);
+            this.mStructAssemblyInfo = null;
+            this.mStructDefInfo = null;
+            this.mCallManager = null;
+            this.mFieldInfoIfStructIsFromFieldGet = null;
+            this.mFieldOwnerInstance = null;
+            this.mThisPtrAsDotNetObject = null;
+            this.mAPIArgumentsWrapper = null;
+            Module1.btt((gg*)ptr, 0);
+            Module1.hjc((rc*)((byte*)ptr + 4));
+            *(int*)((byte*)ptr + 8) = 0;
+            Module1.hhc((DynamicString*)((byte*)ptr + 12), Module1.hnj());
+        }
+
+        public unsafe ThisPtrHolder Clone()
+        {
+            ThisPtrHolder thisPtrHolder = new ThisPtrHolder();
+            UnmanagedDataForThisPtrHolder* ptr = (UnmanagedDataForThisPtrHolder*)((void*)this.mUnmanagedData);
+            UnmanagedDataForThisPtrHolder* ptr2 = (UnmanagedDataForThisPtrHolder*)((void*)thisPtrHolder.mUnmanagedData);
+            thisPtrHolder.mStructAssemblyInfo = this.mStructAssemblyInfo;
+            thisPtrHolder.mStructDefInfo = this.mStructDefInfo;
+            thisPtrHolder.mCallManager = this.mCallManager;
+            thisPtrHolder.mFieldInfoIfStructIsFromFieldGet = this.mFieldInfoIfStructIsFromFieldGet;
+            thisPtrHolder.mFieldOwnerInstance = this.mFieldOwnerInstance;
+            thisPtrHolder.mThisPtrAsDotNetObject = this.mThisPtrAsDotNetObject;
+            thisPtrHolder.mAPIArgumentsWrapper = this.mAPIArgumentsWrapper;
+            Module1.hox((gg*)ptr2, (gg*)ptr);
+            Module1.hiy((rc*)((byte*)ptr2 + 4), (rc*)((byte*)ptr + 4));
+            *(int*)((byte*)ptr2 + 8) = *(int*)((byte*)ptr + 8);
+            Module1.hhc((DynamicString*)((byte*)ptr2 + 12), (DynamicString*)((byte*)ptr + 12));
+            return thisPtrHolder;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool HasStructNeedingUpdates()
+        {
+            return this.mStructDefInfo != null || this.mFieldInfoIfStructIsFromFieldGet != null;
+        }
+
+        public unsafe void UpdateStructIfNeeded(ITSDotNetAppDomainHolder* appDomainHolder, SequenceContext* sequenceContext)
+        {
+            if (this.HasStructNeedingUpdates())
+            {
+                UnmanagedDataForThisPtrHolder* ptr = (UnmanagedDataForThisPtrHolder*)((void*)this.mUnmanagedData);
+                object managedOutputStructObj = Module1.bsk(*(int*)ptr);
+                if (this.mStructDefInfo != null)
+                {
+                    DotNetArgumentWrapper dotNetArgumentWrapper = new DotNetArgumentWrapper(this.mAPIArgumentsWrapper, 0);
+                    bool flag = false;
+                    try
+                    {
+                        this.mCallManager.ProcessOutputStructArgument(appDomainHolder, managedOutputStructObj, *(int*)((byte*)ptr + 8), Module1.hjb((rc*)((byte*)ptr + 4)), dotNetArgumentWrapper, (String*)((byte*)ptr + 12), this.mStructAssemblyInfo, this.mStructDefInfo, sequenceContext, 0);
+                        flag = true;
+                    }
+                    finally
+                    {
+                        if (!flag)
+                        {
+                            ((IDisposable)dotNetArgumentWrapper).Dispose();
+                        }
+                    }
+                    ((IDisposable)dotNetArgumentWrapper).Dispose();
+                }
+                FieldInfo mFieldInfoIfStructIsFromFieldGet = this.mFieldInfoIfStructIsFromFieldGet;
+                if (mFieldInfoIfStructIsFromFieldGet != null)
+                {
+                    mFieldInfoIfStructIsFromFieldGet.SetValue(this.mFieldOwnerInstance, managedOutputStructObj);
+                }
+            }
+        }
+
+        public unsafe UnmanagedDataForThisPtrHolder* GetUnmanagedData()
+        {
+            return (UnmanagedDataForThisPtrHolder*)((void*)this.mUnmanagedData);
+        }
+
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                this.DeleteUnmanagedData();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}
