@@ -399,7 +399,7 @@ namespace DotNetAdapterManagedSupport
 
         public void FreeObjectHandle(IntPtr objectHandle, TSDisposeType disposeType)
         {
-            if (disposeType != TSDisposeType.TSDotNetDo_Nothing)
+            if (disposeType != TSDisposeType.None)
             {
                 GCHandle handle = GCHandle.FromIntPtr(objectHandle);
                 object @object = handle.Target;

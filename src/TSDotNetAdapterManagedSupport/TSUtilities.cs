@@ -108,6 +108,26 @@ namespace DotNetAdapterManagedSupport
             return result;
         }
 
+        // Disposes the object as the dispose type asks: Normal disposes an IDisposable; ArrayAware also disposes
+        // the elements of an array, and of the arrays in it; None leaves the object alone.
+        public static void TSDispose(object @object, TSDisposeType disposeType)
+        {
+            Array array = @object as Array;
+            if (disposeType == TSDisposeType.ArrayAware && array != null)
+            {
+                foreach (object element in array)
+                {
+                    TSDispose(element, disposeType);
+                }
+            }
+
+            IDisposable disposable = @object as IDisposable;
+            if (disposeType != TSDisposeType.None && disposable != null)
+            {
+                disposable.Dispose();
+            }
+        }
+
         // Reads the HResult through reflection, so no other state of the exception is touched.
         public static int GetHRForExceptionWithoutSideEffects(Exception exception)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Collections;
 using System.Collections.Generic;
-using ExportedTypeFlagsHint = DotNetAdapterManagedSupport.RuntimeAssemblyInfoManager.ExportedTypeFlagsHint;
 
 namespace DotNetAdapterManagedSupport
 {
@@ -77,6 +76,25 @@ namespace DotNetAdapterManagedSupport
             mAdditionalDependentAssemblyFileDateTimeUtc = new Dictionary<string, DateTime>();
         }
 		
+		// True when the modules were unloaded since this info was created, or when the assembly file or a file
+		// of an assembly it depends on was written since.
+		public Boolean InfoIsOutOfDate(Int32 unloadAllModulesCount)
+		{
+			if (unloadAllModulesCount != mUnloadAllModulesCountWhenCreated)
+				return true;
+
+			if ((mAssemblyFileDateTimeUtc != DateTime.MinValue) && (System.IO.File.GetLastWriteTimeUtc(mFilePath) != mAssemblyFileDateTimeUtc))
+				return true;
+
+			foreach (KeyValuePair<String, DateTime> dependentFile in mAdditionalDependentAssemblyFileDateTimeUtc)
+			{
+				if (System.IO.File.GetLastWriteTimeUtc(dependentFile.Key) != dependentFile.Value)
+					return true;
+			}
+
+			return false;
+		}
+
 		public void LoadAllHelpStringsIfNeeded()
 		{
 			if (!String.IsNullOrEmpty(mHelpFilePath))

@@ -80,12 +80,11 @@ namespace DotNetAdapterManagedSupport
 				{
 					switch (instanceMember.mMemberType)
 					{
-						case TSDotNetMemberTypes.Function:
-						case TSDotNetMemberTypes.Indexer:
-						case TSDotNetMemberTypes.Event:
-						case TSDotNetMemberTypes.Field:
-						case TSDotNetMemberTypes.Property:
-						case TSDotNetMemberTypes.NestedType:
+						case TSDotNetMemberTypes.Method:
+						case TSDotNetMemberTypes.GetProperty:
+						case TSDotNetMemberTypes.SetProperty:
+						case TSDotNetMemberTypes.GetField:
+						case TSDotNetMemberTypes.SetField:
 						{
 							if (!instanceMember.mIsStatic)
 							{
@@ -147,12 +146,11 @@ namespace DotNetAdapterManagedSupport
 			{
 				switch (staticMember.mMemberType)
 				{
-					case TSDotNetMemberTypes.Function:
-					case TSDotNetMemberTypes.Indexer:
-					case TSDotNetMemberTypes.Event:
-					case TSDotNetMemberTypes.Field:
-					case TSDotNetMemberTypes.Property:
-					case TSDotNetMemberTypes.NestedType:
+					case TSDotNetMemberTypes.Method:
+					case TSDotNetMemberTypes.GetProperty:
+					case TSDotNetMemberTypes.SetProperty:
+					case TSDotNetMemberTypes.GetField:
+					case TSDotNetMemberTypes.SetField:
 					{
 						if (staticMember.mIsStatic)
 						{

@@ -43,12 +43,11 @@ namespace DotNetAdapterManagedSupport
 				Boolean instanceMember = false;
 				switch (mMemberType)
 				{
-					case TSDotNetMemberTypes.Function:
-					case TSDotNetMemberTypes.Indexer:
-					case TSDotNetMemberTypes.Event:
-					case TSDotNetMemberTypes.Field:
-					case TSDotNetMemberTypes.Property:
-					case TSDotNetMemberTypes.NestedType:
+					case TSDotNetMemberTypes.Method:
+					case TSDotNetMemberTypes.GetProperty:
+					case TSDotNetMemberTypes.SetProperty:
+					case TSDotNetMemberTypes.GetField:
+					case TSDotNetMemberTypes.SetField:
 						{
 							if (!mIsStatic)
 								instanceMember = true;
@@ -70,7 +69,7 @@ namespace DotNetAdapterManagedSupport
 		public static TSMemberInfo GetMemberByMemberName(List<TSMemberInfo> memberListSortedByMemberName, String memberName, ref Boolean ambiguousMatchDueToOverloads)
 		{
 			ambiguousMatchDueToOverloads = false;
-			TSMemberInfo memberInfo = GetMemberByMemberNameHelper(memberListSortedByMemberName, memberName, ref ambiguousMatchDueToOverloads);
+			TSMemberInfo memberInfo = Module1.FindMemberByName(memberListSortedByMemberName, memberName, ref ambiguousMatchDueToOverloads);
 
 			// If it was not found, we'll try to find either the ' - Get' postfixed
 			// property, or the ' - Set' postfixed property.
@@ -78,9 +77,9 @@ namespace DotNetAdapterManagedSupport
 			{
 				if ((!memberName.EndsWith(" - Get", StringComparison.Ordinal)) && (!memberName.EndsWith(" - Set", StringComparison.Ordinal)))
 				{
-					memberInfo = GetMemberByMemberNameHelper(memberListSortedByMemberName, memberName + " - Get", ref ambiguousMatchDueToOverloads);
+					memberInfo = Module1.FindMemberByName(memberListSortedByMemberName, memberName + " - Get", ref ambiguousMatchDueToOverloads);
 					if (memberInfo == null)
-						memberInfo = GetMemberByMemberNameHelper(memberListSortedByMemberName, memberName + " - Set", ref ambiguousMatchDueToOverloads);
+						memberInfo = Module1.FindMemberByName(memberListSortedByMemberName, memberName + " - Set", ref ambiguousMatchDueToOverloads);
 				}
 			}
 

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Collections;
 using System.Collections.Generic;
-using ExportedTypeFlagsHint = DotNetAdapterManagedSupport.RuntimeAssemblyInfoManager.ExportedTypeFlagsHint;
 
 namespace DotNetAdapterManagedSupport
 {

@@ -22,6 +22,16 @@ namespace DotNetAdapterManagedSupport
 
         public IntPtr mUnmanagedData;
 
+        public unsafe ThisPtrHolder()
+        {
+            UnmanagedDataForThisPtrHolder* ptr = (UnmanagedDataForThisPtrHolder*)Module1.@new(24U);
+            Module1.UnknownPtrInit((gg*)ptr);
+            Module1.ConstructTestObjectRef((rc*)((byte*)ptr + 4));
+            *(int*)((byte*)ptr + 8) = 0;
+            Module1.ConstructDynamicString((DynamicString*)((byte*)ptr + 12));
+            this.mUnmanagedData = (IntPtr)((void*)ptr);
+        }
+
         private unsafe void DeleteUnmanagedData()
         {
             UnmanagedDataForThisPtrHolder* ptr = (UnmanagedDataForThisPtrHolder*)((void*)this.mUnmanagedData);
@@ -43,9 +53,9 @@ namespace DotNetAdapterManagedSupport
             this.mThisPtrAsDotNetObject = null;
             this.mAPIArgumentsWrapper = null;
             Module1.btt((gg*)ptr, 0);
-            Module1.hjc((rc*)((byte*)ptr + 4));
+            Module1.TestObjectRefReset((rc*)((byte*)ptr + 4));
             *(int*)((byte*)ptr + 8) = 0;
-            Module1.hhc((DynamicString*)((byte*)ptr + 12), Module1.hnj());
+            Module1.DynamicStringAssign((DynamicString*)((byte*)ptr + 12), Module1.GetEmptyDynamicString());
         }
 
         public unsafe ThisPtrHolder Clone()
@@ -61,9 +71,9 @@ namespace DotNetAdapterManagedSupport
             thisPtrHolder.mThisPtrAsDotNetObject = this.mThisPtrAsDotNetObject;
             thisPtrHolder.mAPIArgumentsWrapper = this.mAPIArgumentsWrapper;
             Module1.hox((gg*)ptr2, (gg*)ptr);
-            Module1.hiy((rc*)((byte*)ptr2 + 4), (rc*)((byte*)ptr + 4));
+            Module1.TestObjectRefAssign((rc*)((byte*)ptr2 + 4), (rc*)((byte*)ptr + 4));
             *(int*)((byte*)ptr2 + 8) = *(int*)((byte*)ptr + 8);
-            Module1.hhc((DynamicString*)((byte*)ptr2 + 12), (DynamicString*)((byte*)ptr + 12));
+            Module1.DynamicStringAssign((DynamicString*)((byte*)ptr2 + 12), (DynamicString*)((byte*)ptr + 12));
             return thisPtrHolder;
         }
 
@@ -85,7 +95,7 @@ namespace DotNetAdapterManagedSupport
                     bool flag = false;
                     try
                     {
-                        this.mCallManager.ProcessOutputStructArgument(appDomainHolder, managedOutputStructObj, *(int*)((byte*)ptr + 8), Module1.hjb((rc*)((byte*)ptr + 4)), dotNetArgumentWrapper, (String*)((byte*)ptr + 12), this.mStructAssemblyInfo, this.mStructDefInfo, sequenceContext, 0);
+                        this.mCallManager.ProcessOutputStructArgument(appDomainHolder, managedOutputStructObj, *(int*)((byte*)ptr + 8), Module1.TestObjectRefGet((rc*)((byte*)ptr + 4)), dotNetArgumentWrapper, (String*)((byte*)ptr + 12), this.mStructAssemblyInfo, this.mStructDefInfo, sequenceContext, 0);
                         flag = true;
                     }
                     finally

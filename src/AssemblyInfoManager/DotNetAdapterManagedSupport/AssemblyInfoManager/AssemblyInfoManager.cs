@@ -53,7 +53,19 @@ namespace DotNetAdapterManagedSupport
 
         public IntPtr GetAssemblyInfoAsIntPtr(TSAssemblyId assemblyId)
         {
-            return System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(GetAssemblyInfo_CallFromMetaDataAppDomainOnly(assemblyId)));
+            TSAssemblyInfo assemblyInfo = GetAssemblyInfo_CallFromMetaDataAppDomainOnly(assemblyId);
+
+            // Read the assemblies that this one refers to in the background, once.
+            using (@lock lock1 = new @lock(this))
+            {
+                if (!assemblyInfo.mExternalAssemblyInfoPrefetchingDone)
+                {
+                    assemblyInfo.mExternalAssemblyInfoPrefetchingDone = true;
+                    System.Threading.ThreadPool.QueueUserWorkItem(PrefetchExternalAssemblyInfoThreadProc, new PrefetchExternalAssemblyInfoArguments(assemblyInfo, this));
+                }
+            }
+
+            return System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(assemblyInfo));
         }
 
         public void AssemblyInfo_LoadAllHelpStringsIfNeeded(IntPtr assemblyInfo)

@@ -12,6 +12,34 @@ namespace DotNetAdapterManagedSupport
     }
 
     [Serializable]
+    public enum TSDotNetTypes
+    {
+        Void,
+        Boolean,
+        Char,
+        Byte,
+        SByte,
+        Int16,
+        UInt16,
+        Int32,
+        UInt32,
+        Int64,
+        UInt64,
+        Single,
+        Double,
+        Decimal,
+        VariantBool,
+        String,
+        Enum,
+        Struct,
+        Class,
+        Object,
+        IntPtr,
+        UIntPtr,
+        Float = Single
+    }
+
+    [Serializable]
     public enum TSDotNetMemberTypes
     {
         Constructor,

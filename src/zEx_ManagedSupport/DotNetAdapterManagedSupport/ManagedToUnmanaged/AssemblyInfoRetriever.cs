@@ -543,7 +543,7 @@ namespace DotNetAdapterManagedSupport
             if (0 < numValues)
                 for (int i = 0; i < numValues; ++i)
                 {
-                    enumInfo.mEnumValues.SetValue(ManagedSupportFunctions.ConvertEnumValue(enumInfo.mUnderlyingType, localEnumValues.GetValue(i)), i);
+                    enumInfo.mEnumValues.SetValue(Module1.ConvertEnumValue(enumInfo.mUnderlyingType, localEnumValues.GetValue(i)), i);
                 }
 
             mTSAssemblyInfo.mEnums.Add(enumType.FullName, enumInfo);
@@ -1048,7 +1048,7 @@ namespace DotNetAdapterManagedSupport
             }
             else
             {
-                result = "T:" + ManagedSupportFunctions.GetDocCommentTypeName(classType);
+                result = "T:" + Module1.GetTypeDisplayName(classType);
             }
             return result;
         }
@@ -1078,7 +1078,7 @@ namespace DotNetAdapterManagedSupport
                                 methodName = "#ctor";
                             else
                                 methodName = methodBase.Name;
-                            memberCode = ManagedSupportFunctions.GetDocCommentTypeName(methodBase.DeclaringType) + "." + methodName + ManagedSupportFunctions.GetDocCommentParameterList(methodBase.GetParameters());
+                            memberCode = Module1.GetTypeDisplayName(methodBase.DeclaringType) + "." + methodName + Module1.BuildParameterSignature(methodBase.GetParameters());
 
                             if (methodInfo != null)
                             {
@@ -1093,13 +1093,13 @@ namespace DotNetAdapterManagedSupport
 
                         case MemberTypes.Field:
                             var fieldInfo = memberInfo as FieldInfo;
-                            memberCode = ManagedSupportFunctions.GetDocCommentTypeName(fieldInfo.DeclaringType) + "." + fieldInfo.Name;
+                            memberCode = Module1.GetTypeDisplayName(fieldInfo.DeclaringType) + "." + fieldInfo.Name;
                             result = "F:" + memberCode;
                             break;
 
                         case MemberTypes.Property:
                             var propertyInfo = memberInfo as PropertyInfo;
-                            memberCode = ManagedSupportFunctions.GetDocCommentTypeName(propertyInfo.DeclaringType) + "." + propertyInfo.Name + ManagedSupportFunctions.GetDocCommentParameterList(propertyInfo.GetIndexParameters());
+                            memberCode = Module1.GetTypeDisplayName(propertyInfo.DeclaringType) + "." + propertyInfo.Name + Module1.BuildParameterSignature(propertyInfo.GetIndexParameters());
                             result = "P:" + memberCode;
                             break;
 
