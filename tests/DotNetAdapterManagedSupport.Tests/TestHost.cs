@@ -23,10 +23,23 @@ namespace DotNetAdapterManagedSupport.Tests
             get { return AssemblyInfoManager.GetManager(); }
         }
 
+        internal static TSAppDomainManager AppDomainManager
+        {
+            get { return TSAppDomainManager.gManager; }
+        }
+
         // The test assembly holds the sample types; its code base, not a shadow copy, has the XML documentation beside it.
         internal static TSAssemblyId SamplesId
         {
             get { return new TSAssemblyId(new Uri(typeof(TestHost).Assembly.CodeBase).LocalPath, false); }
+        }
+
+        // An AppDomain that finds the test assembly, for code of the tests that runs there.
+        internal static AppDomain CreateChildDomain(string name)
+        {
+            AppDomainSetup setup = new AppDomainSetup();
+            setup.ApplicationBase = Path.GetDirectoryName(SamplesId.mStrongNameOrPath);
+            return AppDomain.CreateDomain(name, null, setup);
         }
 
         internal static TSAssemblyInfo ReadSamples()

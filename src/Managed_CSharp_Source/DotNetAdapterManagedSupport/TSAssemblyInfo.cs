@@ -238,6 +238,12 @@ namespace DotNetAdapterManagedSupport
 			TSEnumInfo typeInfo = null;
 
 			mEnums.TryGetValue(name, out typeInfo);
+			if ((typeInfo == null) && mAllClassTypes.ContainsKey(name))
+			{
+				// At runtime an enum's info is loaded with its type, on demand.
+				GetClassInfoByName(name, false);
+				mEnums.TryGetValue(name, out typeInfo);
+			}
 			if (throwExceptionIfNotFound && (typeInfo == null))
 			{
 				String errorDescription = ManagedToUnmanagedUtilities.GetRString("ERR_DESCR", "ENUM_NOT_INCLUDED_IN_ASSEMBLY", name, mFullName);
