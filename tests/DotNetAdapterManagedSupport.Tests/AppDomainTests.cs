@@ -51,6 +51,7 @@ namespace DotNetAdapterManagedSupport.Tests
 
         private class Garbage
         {
+            public static Garbage sHeld;
             public static int sFinalizedCount;
 
             ~Garbage()
@@ -59,12 +60,16 @@ namespace DotNetAdapterManagedSupport.Tests
             }
         }
 
-        // Made on another thread and never touched here, so that no stack of this thread still refers to it.
+        // Garbage that only a full collection frees: made on another thread, so that no stack of this one
+        // refers to it, and moved to the old generation before it is let go.
         private static int MakeGarbage()
         {
-            Thread maker = new Thread(() => new Garbage());
+            Thread maker = new Thread(() => Garbage.sHeld = new Garbage());
             maker.Start();
             maker.Join();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            Garbage.sHeld = null;
             return Garbage.sFinalizedCount;
         }
 
