@@ -25,8 +25,6 @@ namespace DotNetAdapterManagedSupport.Tests.Samples
 
         public int[] GetNumbers() { return null; }
 
-        public TSAssemblyId GetId() { return null; }
-
         public static int Count() { return 0; }
 
         /// <summary>The name.</summary>
