@@ -207,8 +207,7 @@ namespace DotNetAdapterManagedSupport.Tests
             Assert.DoesNotContain("Count()", instanceMembers);
 
             List<string> staticMembers = MemberDisplayNames(sampleClass, false);
-            Assert.Equal("Use Existing Object", staticMembers[0]);
-            Assert.Equal("SampleClass()", staticMembers[1]);
+            Assert.Equal(new[] { "Use Existing Object", "SampleClass()", "Create Remote Object" }, staticMembers.Take(3));
             Assert.Contains("Count() (static)", staticMembers);
             Assert.DoesNotContain("Add(Int32)", staticMembers);
 

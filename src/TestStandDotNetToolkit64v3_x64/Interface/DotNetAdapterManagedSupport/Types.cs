@@ -32,11 +32,11 @@ namespace DotNetAdapterManagedSupport
         String,
         Enum,
         Struct,
-        Class,
         Object,
         IntPtr,
         UIntPtr,
-        Float = Single
+        Float = Single,
+        Class = Object
     }
 
     [Serializable]
