@@ -11,6 +11,7 @@ namespace DotNetAdapterManagedSupport.Tests
     public class AppDomainTests
     {
         private const string kUninitializerVariable = "DotNetAdapterManagedSupportTestsUninitializer";
+        private const string kUnloadedVariable = "DotNetAdapterManagedSupportTestsUnloaded";
 
         private class DisposeCounter : IDisposable
         {
@@ -73,9 +74,25 @@ namespace DotNetAdapterManagedSupport.Tests
             return Garbage.sFinalizedCount;
         }
 
-        private static bool IsUnloaded(AppDomain appDomain)
+        // Made in the AppDomain it watches, the way the library makes its executor there: the AppDomain records its own
+        // unload, so that no thread of the tests calls into an AppDomain that may be unloading.
+        public class UnloadRecorder
         {
-            return Record.Exception(() => appDomain.FriendlyName) is AppDomainUnloadedException;
+            public UnloadRecorder()
+            {
+                AppDomain.CurrentDomain.DomainUnload += (source, arguments) => Environment.SetEnvironmentVariable(kUnloadedVariable, AppDomain.CurrentDomain.FriendlyName);
+            }
+        }
+
+        private static void WatchForUnload(AppDomain appDomain)
+        {
+            Environment.SetEnvironmentVariable(kUnloadedVariable, null);
+            appDomain.CreateInstanceFrom(typeof(UnloadRecorder).Assembly.CodeBase, typeof(UnloadRecorder).FullName);
+        }
+
+        private static bool IsUnloaded(string appDomainName)
+        {
+            return Environment.GetEnvironmentVariable(kUnloadedVariable) == appDomainName;
         }
 
         private TSAppDomainExecutor LocalExecutor()
@@ -100,18 +117,19 @@ namespace DotNetAdapterManagedSupport.Tests
             AppDomain appDomain = Manager.GetAppDomain(id);
             Assert.Equal("SharedTestDomain", appDomain.FriendlyName);
             Assert.True(RemotingServices.IsTransparentProxy(TSAppDomainManager.GetTSAppDomainExecutor(id)));
+            WatchForUnload(appDomain);
 
             for (int release = 0; release < 3; ++release)
             {
                 Manager.ReleaseAppDomain(id);
             }
             Assert.Same(appDomain, Manager.GetAppDomain(id));
-            Assert.False(IsUnloaded(appDomain));
+            Assert.False(IsUnloaded("SharedTestDomain"));
 
             Manager.ReleaseAppDomain(id);
             Assert.Null(Manager.GetAppDomain(id));
             Assert.False(Manager.AcquireAppDomainIfExists("SharedTestDomain", ref existingId));
-            Assert.True(Eventually(() => IsUnloaded(appDomain)));
+            Assert.True(Eventually(() => IsUnloaded("SharedTestDomain")));
         }
 
         [Fact]
@@ -123,25 +141,26 @@ namespace DotNetAdapterManagedSupport.Tests
 
             Assert.Equal("PrivateTestDomain", appDomain.FriendlyName);
             Assert.False(Manager.AcquireAppDomainIfExists("PrivateTestDomain", ref existingId));
+            WatchForUnload(appDomain);
 
             Manager.ReleaseAppDomain(id);
-            Assert.True(Eventually(() => IsUnloaded(appDomain)));
+            Assert.True(Eventually(() => IsUnloaded("PrivateTestDomain")));
         }
 
         [Fact]
         public void Job10_HolderReleasesItsAppDomain()
         {
-            AppDomain appDomain;
             using (TSManagedAppDomainHolder holder = new TSManagedAppDomainHolder("HeldTestDomain", false, false))
             {
-                appDomain = holder.GetAppDomain();
+                AppDomain appDomain = holder.GetAppDomain();
                 Assert.Equal("HeldTestDomain", appDomain.FriendlyName);
                 Assert.True(RemotingServices.IsTransparentProxy(holder.GetTSAppDomainExecutor()));
+                WatchForUnload(appDomain);
             }
 
             int existingId = 0;
             Assert.False(Manager.AcquireAppDomainIfExists("HeldTestDomain", ref existingId));
-            Assert.True(Eventually(() => IsUnloaded(appDomain)));
+            Assert.True(Eventually(() => IsUnloaded("HeldTestDomain")));
         }
 
         [Fact]
