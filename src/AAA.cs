@@ -1161,12 +1161,13 @@ using DotNetAdapterManagedSupport;
                 for (int index = 0; index < parameters.Length; index++)
                 {
                     Type parameterType = parameters[index].ParameterType;
-                    string typeName = parameterType.FullName;
+                    string typeName = parameterType.FullName.Replace("+", ".");
                     if (typeName.EndsWith("&", StringComparison.Ordinal))
                     {
                         typeName = string.Concat(typeName.Substring(0, typeName.Length - 1), "@");
                     }
-                    if (parameterType.IsArray && parameterType.GetArrayRank() > 1)
+                    Type arrayType = parameterType.IsByRef ? parameterType.GetElementType() : parameterType;
+                    if (arrayType.IsArray && arrayType.GetArrayRank() > 1)
                     {
                         typeName = typeName.Replace(",", "0:,").Replace("]", "0:]");
                     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace DotNetAdapterManagedSupport
 {
@@ -27,12 +28,7 @@ namespace DotNetAdapterManagedSupport
             }
 
             string[] formatStrings = { formatString1, formatString2, formatString3, formatString4, formatString5 };
-            for (int index = 0; index < formatStrings.Length; ++index)
-            {
-                text = text.Replace("%" + (index + 1).ToString(CultureInfo.InvariantCulture), formatStrings[index]);
-            }
-
-            return text;
+            return Regex.Replace(text, "%([1-5])", match => formatStrings[match.Groups[1].Value[0] - '1'] ?? String.Empty);
         }
 
         public static void IncrementUnloadAllModulesCount()
@@ -57,7 +53,7 @@ namespace DotNetAdapterManagedSupport
                 {
                     Dictionary<string, string> resourceStrings = new Dictionary<string, string>();
                     string sectionName = String.Empty;
-                    string filePath = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ManagedToUnmanagedUtilities).Assembly.CodeBase).LocalPath), kStringsFileName);
+                    string filePath = Path.Combine(Path.GetDirectoryName(new Uri(typeof(ManagedToUnmanagedUtilities).Assembly.EscapedCodeBase).LocalPath), kStringsFileName);
 
                     foreach (string fileLine in File.ReadAllLines(filePath))
                     {

@@ -78,6 +78,19 @@ namespace DotNetAdapterManagedSupport.Tests
 
             Thread.Sleep(1100);
             Assert.IsNotType<ManagedTEException>(Record.Exception(() => TestHost.Manager.GetAssemblyInfo_CallFromMetaDataAppDomainOnly(id)));
+
+            // Threads that fail to load the same assembly at once each get a load error.
+            TSAssemblyId sharedId = new TSAssemblyId(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".dll"), false);
+            Barrier barrier = new Barrier(4);
+            Exception[] failures = new Exception[4];
+            Thread[] threads = Enumerable.Range(0, 4).Select(index => new Thread(() =>
+            {
+                barrier.SignalAndWait();
+                failures[index] = Record.Exception(() => TestHost.Manager.GetAssemblyInfo_CallFromMetaDataAppDomainOnly(sharedId));
+            })).ToArray();
+            Array.ForEach(threads, thread => thread.Start());
+            Array.ForEach(threads, thread => thread.Join());
+            Assert.All(failures, failure => Assert.IsNotType<ArgumentException>(Assert.IsAssignableFrom<Exception>(failure)));
         }
 
         [Fact]
@@ -311,6 +324,8 @@ namespace DotNetAdapterManagedSupport.Tests
             Assert.Equal("Adds two numbers, like DotNetAdapterManagedSupport.Tests.Samples.SampleStruct.", sampleClass.GetMemberBySignature("Add(Double, Double)").mHelpString);
             Assert.Equal("The name.", sampleClass.GetMemberBySignature("Name - Set").mHelpString);
             Assert.Equal("The level.", sampleClass.GetMemberBySignature("Level - Get").mHelpString);
+            bool ambiguous = false;
+            Assert.Equal("Moves by kind grid, or by null.", sampleClass.GetMemberByMemberName("Move", ref ambiguous).mHelpString);
             Assert.Equal("The horizontal position.", TestHost.ReadSamples().GetStructDefInfoByName(kSamples + "SampleStruct", true).GetMemberBySignature("X - Get").mHelpString);
 
             TestHost.ReadSamples().LoadAllHelpStringsIfNeeded();

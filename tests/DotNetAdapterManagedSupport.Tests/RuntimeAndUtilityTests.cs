@@ -16,6 +16,11 @@ namespace DotNetAdapterManagedSupport.Tests
             ManagedToUnmanagedUtilities.ThrowManagedTEException("Raised in another AppDomain.", TEError.ErrInvalidArg);
         }
 
+        private static void GetStaticMemberTagInThisDomain()
+        {
+            AppDomain.CurrentDomain.SetData("StaticMemberTag", ManagedToUnmanagedUtilities.GetRString("DOTNET_ADAPTER", "STATIC_MEMBER_TAG"));
+        }
+
         [Fact]
         public void Job08_RuntimeInfoLoadsClassesOnDemand()
         {
@@ -89,6 +94,26 @@ namespace DotNetAdapterManagedSupport.Tests
             Assert.Equal("Error 3: ", ManagedToUnmanagedUtilities.GetRString("ERR_DESCR", "ERROR_PREFIX", "3"));
             Assert.Equal("Reference to a A object: B", ManagedToUnmanagedUtilities.GetRString("DOTNET_ADAPTER", "OBJ_REF_DISPLAY_STRING_WITH_TOSTRING", "A", "B", "C", "D"));
             Assert.Equal(" (static)", ManagedToUnmanagedUtilities.GetRString("DOTNET_ADAPTER", "STATIC_MEMBER_TAG", null, null, null, null, "E"));
+            Assert.Equal("Reference to a A object: 50%3", ManagedToUnmanagedUtilities.GetRString("DOTNET_ADAPTER", "OBJ_REF_DISPLAY_STRING_WITH_TOSTRING", "A", "50%3", "C"));
+
+            // The library finds its strings file in a folder whose name is no plain URI path.
+            string folder = Path.Combine(Path.GetTempPath(), "DotNetAdapterManagedSupportTests", Guid.NewGuid().ToString("N"), "C#");
+            string buildFolder = Path.GetDirectoryName(TestHost.SamplesId.mStrongNameOrPath);
+            Directory.CreateDirectory(folder);
+            foreach (string fileName in new[] { "DotNetAdapterManagedSupport.dll", "DotNetAdapterManagedSupport.Tests.dll", "DotNetAdapterStrings.ini" })
+            {
+                File.Copy(Path.Combine(buildFolder, fileName), Path.Combine(folder, fileName));
+            }
+            AppDomain installed = AppDomain.CreateDomain("InstalledDomain", null, new AppDomainSetup { ApplicationBase = folder });
+            try
+            {
+                installed.DoCallBack(GetStaticMemberTagInThisDomain);
+                Assert.Equal(" (static)", installed.GetData("StaticMemberTag"));
+            }
+            finally
+            {
+                AppDomain.Unload(installed);
+            }
 
             ManagedTEException missing = Assert.Throws<ManagedTEException>(() => ManagedToUnmanagedUtilities.GetRString("ERR_DESCR", "NO_SUCH_TAG"));
             Assert.Contains("ERR_DESCR", missing.Message);

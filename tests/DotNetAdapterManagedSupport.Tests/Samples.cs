@@ -27,6 +27,13 @@ namespace DotNetAdapterManagedSupport.Tests.Samples
 
         public static int Count() { return 0; }
 
+        public enum Kind { Plain }
+
+        /// <summary>
+        /// Moves by <paramref name="kind"/> <c>grid</c>, or by <see langword="null"/>.
+        /// </summary>
+        public void Move(Kind kind, ref int[,] grid) { }
+
         /// <summary>The name.</summary>
         public string Name { get; set; }
 

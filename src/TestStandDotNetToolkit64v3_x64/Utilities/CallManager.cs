@@ -59,7 +59,7 @@ namespace DotNetAdapterManagedSupport
                     DynamicString* fieldName = ConstructDynamicString((DynamicString*)fieldNameBuffer, field.mName);
                     try
                     {
-                        if (field.mReturnValue.mTestStandType == TSDotNetTypes.Struct && !field.mReturnValue.IsArray)
+                        if (field.mReturnValue.mTestStandType == TSDotNetTypes.Struct && !field.mReturnValue.IsArray && Nullable.GetUnderlyingType(((FieldInfo)field.mMemberInfo).FieldType) == null)
                         {
                             TSAssemblyInfo fieldStructAssemblyInfo = null;
                             TSStructDefInfo fieldStructDefInfo = null;
@@ -68,7 +68,7 @@ namespace DotNetAdapterManagedSupport
                         }
                         else
                         {
-                            DynamicString* value = ConstructDynamicString((DynamicString*)valueBuffer, Convert.ToString(fieldValue, CultureInfo.InvariantCulture));
+                            DynamicString* value = ConstructDynamicString((DynamicString*)valueBuffer, (fieldValue is double || fieldValue is float) ? ((IFormattable)fieldValue).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(fieldValue, CultureInfo.InvariantCulture));
                             try
                             {
                                 Module1.TestObjectSetValueString(structObject, (String*)fieldName, (String*)value, (TestObject.Options)options);

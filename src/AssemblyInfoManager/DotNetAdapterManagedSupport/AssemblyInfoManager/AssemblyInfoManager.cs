@@ -504,7 +504,7 @@ namespace DotNetAdapterManagedSupport
                 {
                     using (@lock lock2 = new @lock(this))
                     {
-                        mAssembliesWithLoadFailures.Add(key, new TSAssemblyWithLoadFailureInfo(assemblyId, exception));
+                        mAssembliesWithLoadFailures[key] = new TSAssemblyWithLoadFailureInfo(assemblyId, exception);
                     }
                 }
 

@@ -2,6 +2,8 @@ using System;
 using System.Xml.XPath;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
+using System.Xml;
 
 namespace DotNetAdapterManagedSupport
 {
@@ -97,7 +99,7 @@ namespace DotNetAdapterManagedSupport
 				{
 					try
 					{
-						mDoc = new XPathDocument(mHelpFilePath);
+						mDoc = new XPathDocument(mHelpFilePath, XmlSpace.Preserve);
 					}
 					catch (Exception e)
 					{
@@ -192,7 +194,7 @@ namespace DotNetAdapterManagedSupport
 				{
 					do
 					{
-						if (subXPathNavigator.NodeType == XPathNodeType.Text)
+						if (subXPathNavigator.NodeType == XPathNodeType.Text || subXPathNavigator.NodeType == XPathNodeType.Whitespace || subXPathNavigator.NodeType == XPathNodeType.SignificantWhitespace)
 						{
 							helpText = helpText + subXPathNavigator.Value;
 						}
@@ -225,10 +227,19 @@ namespace DotNetAdapterManagedSupport
 							}
 							subXPathNavigator.MoveToParent(); // undo MoveToAttribute
 						}
+						else if (subXPathNavigator.NodeType == XPathNodeType.Element && (subXPathNavigator.MoveToAttribute("name", string.Empty) || subXPathNavigator.MoveToAttribute("langword", string.Empty)))
+						{
+							helpText = helpText + subXPathNavigator.Value; // paramref, typeparamref, see langword
+							subXPathNavigator.MoveToParent(); // undo MoveToAttribute
+						}
+						else if (subXPathNavigator.NodeType == XPathNodeType.Element)
+						{
+							helpText = helpText + SafeGetNodeText(subXPathNavigator, null); // c, para and the like: their text
+						}
 					} while (subXPathNavigator.MoveToNext());
 				}
 			}
-			return helpText;
+			return Regex.Replace(helpText, @"\s+", " ").Trim();
 		}
 	}
 }
