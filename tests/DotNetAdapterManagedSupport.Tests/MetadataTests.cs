@@ -238,6 +238,7 @@ namespace DotNetAdapterManagedSupport.Tests
             Assert.Contains("Shared - Get", members);
             Assert.Equal(1, members.Count(name => name.StartsWith("Shared", StringComparison.Ordinal)));
             Assert.True(both.mInstanceMembersCount > 0);
+            Assert.Contains("Common() (ambiguous)", MemberDisplayNames(TestHost.SampleClass("IClashes"), true));
         }
 
         [Fact]
@@ -326,6 +327,7 @@ namespace DotNetAdapterManagedSupport.Tests
             Assert.Equal("The level.", sampleClass.GetMemberBySignature("Level - Get").mHelpString);
             bool ambiguous = false;
             Assert.Equal("Moves by kind grid, or by null.", sampleClass.GetMemberByMemberName("Move", ref ambiguous).mHelpString);
+            Assert.Equal("Converts to a number.", sampleClass.GetMemberByMemberName("op_Implicit", ref ambiguous).mHelpString);
             Assert.Equal("The horizontal position.", TestHost.ReadSamples().GetStructDefInfoByName(kSamples + "SampleStruct", true).GetMemberBySignature("X - Get").mHelpString);
 
             TestHost.ReadSamples().LoadAllHelpStringsIfNeeded();

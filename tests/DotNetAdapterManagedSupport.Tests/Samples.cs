@@ -34,6 +34,9 @@ namespace DotNetAdapterManagedSupport.Tests.Samples
         /// </summary>
         public void Move(Kind kind, ref int[,] grid) { }
 
+        /// <summary>Converts to a number.</summary>
+        public static implicit operator int(SampleClass sample) { return 0; }
+
         /// <summary>The name.</summary>
         public string Name { get; set; }
 
@@ -91,6 +94,15 @@ namespace DotNetAdapterManagedSupport.Tests.Samples
     public interface ISecond
     {
         void Common();
+    }
+
+    public interface IRedeclares : IFirst
+    {
+        new void Common();
+    }
+
+    public interface IClashes : IRedeclares, ISecond
+    {
     }
 
     public interface IBoth : IFirst, ISecond

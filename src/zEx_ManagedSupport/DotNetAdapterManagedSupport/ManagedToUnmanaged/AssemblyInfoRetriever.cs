@@ -1084,7 +1084,7 @@ namespace DotNetAdapterManagedSupport
                             {
                                 if (methodInfo.Name == "op_Implicit" || methodInfo.Name == "op_Explicit")
                                 {
-                                    memberCode += "~{" + methodInfo.ReturnType.FullName + "}";
+                                    memberCode += "~" + methodInfo.ReturnType.FullName;
                                 }
                             }
 

@@ -29,6 +29,7 @@ namespace DotNetAdapterManagedSupport
             var interfaceTypes = new List<Type>();
             interfaceTypes.Add(interfaceType);
             interfaceTypes.AddRange(interfaceType.GetInterfaces());
+            interfaceTypes.Sort((first, second) => second.GetInterfaces().Length.CompareTo(first.GetInterfaces().Length));  // Derived interfaces before their bases.
 
             foreach (Type currentInterface in interfaceTypes)
             {
