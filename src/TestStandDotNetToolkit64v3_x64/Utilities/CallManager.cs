@@ -31,7 +31,7 @@ namespace DotNetAdapterManagedSupport
     internal class CallManager
     {
         // Writes the fields of a .NET struct into the TestStand property that lookupString names in
-        // testObject, one subproperty for each field; a field that is a struct is written the same way.
+        // testObject, one subproperty for each field; a field that is a struct, other than a nullable value, is written the same way.
         public unsafe void ProcessOutputStructArgument(ITSDotNetAppDomainHolder* appDomainHolder, object managedOutputStructObj, int options, TestObject* testObject, DotNetArgumentWrapper argumentWrapper, String* lookupString, TSAssemblyInfo structAssemblyInfo, TSStructDefInfo structDefInfo, SequenceContext* sequenceContext, int nestingLevel)
         {
             byte* structPropertyBuffer = stackalloc byte[4];
