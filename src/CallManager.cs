@@ -37,7 +37,7 @@ namespace DotNetAdapterManagedSupport
             byte* structPropertyBuffer = stackalloc byte[4];
             byte* fieldNameBuffer = stackalloc byte[12];
             byte* valueBuffer = stackalloc byte[12];
-            rc* structProperty = Module1.ConstructTestObjectRef((rc*)structPropertyBuffer);
+            TestObjectRef* structProperty = Module1.ConstructTestObjectRef((TestObjectRef*)structPropertyBuffer);
             try
             {
                 Module1.TestObjectGetProperty(testObject, structProperty, lookupString, (TestObject.Options)options);

@@ -8,7 +8,7 @@ using System.Diagnostics;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
-using b;
+using CrtImplementationDetails;
 using DotNetAdapterManagedSupport;
     
     internal unsafe partial class Module1
@@ -64,10 +64,10 @@ using DotNetAdapterManagedSupport;
         internal static extern std.db* CopyStdObject(std.db* p0, std.db* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void DestroyStringStorage(std.gt._Bxty* p0);
+        internal static extern void DestroyStringStorage(std.NarrowString._Bxty* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void DestroyWideStringStorage(std.gu._Bxty* p0);
+        internal static extern void DestroyWideStringStorage(std.WideString._Bxty* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
         internal static extern std.eq* CopyStdObject(std.eq* p0, std.eq* p1);
@@ -357,103 +357,103 @@ using DotNetAdapterManagedSupport;
         internal static extern DotNetParameter* CallGetReturnParameter(DotNetCall* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern SequenceContext* ContextHolderGet(uv* p0);
+        internal static extern SequenceContext* ContextHolderGet(ContextHolder* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void DestroyContextHolder(uv* p0);
+        internal static extern void DestroyContextHolder(ContextHolder* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern uv* CopyContextHolder(uv* p0, uv* p1);
+        internal static extern ContextHolder* CopyContextHolder(ContextHolder* p0, ContextHolder* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern uv* ConstructContextHolder(uv* p0, SequenceContext* p1);
+        internal static extern ContextHolder* ConstructContextHolder(ContextHolder* p0, SequenceContext* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern TestObjectArrayObj* ObjectArrayHolderGet(ne* p0);
+        internal static extern TestObjectArrayObj* ObjectArrayHolderGet(ObjectArrayHolder* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void DestroyObjectArrayHolder(ne* p0);
+        internal static extern void DestroyObjectArrayHolder(ObjectArrayHolder* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern ne* ConstructObjectArrayHolder(ne* p0, TestObjectArrayObj* p1);
+        internal static extern ObjectArrayHolder* ConstructObjectArrayHolder(ObjectArrayHolder* p0, TestObjectArrayObj* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void DestroyNumberVector(std.uy* p0);
+        internal static extern void DestroyNumberVector(std.NumberVector* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern std.uy* ConstructNumberVector(std.uy* p0);
+        internal static extern std.NumberVector* ConstructNumberVector(std.NumberVector* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
         internal static extern vm* GetHolderTarget(vo* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static extern bool TestObjectRefEquals(rc* p0, TestObject* p1);
+        internal static extern bool TestObjectRefEquals(TestObjectRef* p0, TestObject* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern rc* TestObjectRefAssign(rc* p0, rc* p1);
+        internal static extern TestObjectRef* TestObjectRefAssign(TestObjectRef* p0, TestObjectRef* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern rc* TestObjectRefAssign(rc* p0, TestObject* p1);
+        internal static extern TestObjectRef* TestObjectRefAssign(TestObjectRef* p0, TestObject* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern TestObject** TestObjectRefAddress(rc* p0);
+        internal static extern TestObject** TestObjectRefAddress(TestObjectRef* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern TestObject* TestObjectRefGet(rc* p0);
+        internal static extern TestObject* TestObjectRefGet(TestObjectRef* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern TestObject* TestObjectRefDetach(rc* p0);
+        internal static extern TestObject* TestObjectRefDetach(TestObjectRef* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void DestroyTestObjectRef(rc* p0);
+        internal static extern void DestroyTestObjectRef(TestObjectRef* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void TestObjectRefReset(rc* p0);
+        internal static extern void TestObjectRefReset(TestObjectRef* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern rc* ConstructTestObjectRef(rc* p0, rc* p1);
+        internal static extern TestObjectRef* ConstructTestObjectRef(TestObjectRef* p0, TestObjectRef* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern rc* ConstructTestObjectRef(rc* p0);
+        internal static extern TestObjectRef* ConstructTestObjectRef(TestObjectRef* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern TestObject* TestObjectHolderGet(wb* p0);
+        internal static extern TestObject* TestObjectHolderGet(TestObjectHolder* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern TestObject* TestObjectHolderDetach(wb* p0);
+        internal static extern TestObject* TestObjectHolderDetach(TestObjectHolder* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void DestroyTestObjectHolder(wb* p0);
+        internal static extern void DestroyTestObjectHolder(TestObjectHolder* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern wb* ConstructTestObjectHolder(wb* p0, TestObject* p1);
+        internal static extern TestObjectHolder* ConstructTestObjectHolder(TestObjectHolder* p0, TestObject* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern wb* ConstructTestObjectHolder(wb* p0, wb* p1);
+        internal static extern TestObjectHolder* ConstructTestObjectHolder(TestObjectHolder* p0, TestObjectHolder* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern wb* TestObjectHolderAssign(wb* p0, TestObject* p1);
+        internal static extern TestObjectHolder* TestObjectHolderAssign(TestObjectHolder* p0, TestObject* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern int* IntVectorAt(std.wu* p0, uint p1);
+        internal static extern int* IntVectorAt(std.IntVector* p0, uint p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern uint IntVectorSize(std.wu* p0);
+        internal static extern uint IntVectorSize(std.IntVector* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void DestroyIntVector(std.wu* p0);
+        internal static extern void DestroyIntVector(std.IntVector* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern std.wu* ConstructIntVector(std.wu* p0);
+        internal static extern std.IntVector* ConstructIntVector(std.IntVector* p0);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void StringListPushBack(std.rh* p0, DynamicString* p1);
+        internal static extern void StringListPushBack(std.StringList* p0, DynamicString* p1);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern DynamicString* StringListAt(std.rh* p0, uint p1);
+        internal static extern DynamicString* StringListAt(std.StringList* p0, uint p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
         internal static extern ATL.ahp* ConstructTraceCategory(ATL.ahp* p0, sbyte* p1);
@@ -583,11 +583,11 @@ using DotNetAdapterManagedSupport;
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void StrArrayGetStrings(StrArrayObj* p0, std.rh* p1);
+        internal static extern void StrArrayGetStrings(StrArrayObj* p0, std.StringList* p1);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern wb* ParameterGetObject(DotNetParameter* p0, wb* p1, ExternalNames.PropertyRepresentations p2);
+        internal static extern TestObjectHolder* ParameterGetObject(DotNetParameter* p0, TestObjectHolder* p1, ExternalNames.PropertyRepresentations p2);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
@@ -601,11 +601,11 @@ using DotNetAdapterManagedSupport;
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void ParameterEvaluate(DotNetParameter* p0, ne* p1, SequenceContext* p2, TestObject* p3, [MarshalAs(UnmanagedType.U1)] bool p4);
+        internal static extern void ParameterEvaluate(DotNetParameter* p0, ObjectArrayHolder* p1, SequenceContext* p2, TestObject* p3, [MarshalAs(UnmanagedType.U1)] bool p4);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void StrArraySetStrings(StrArrayObj* p0, std.rh* p1);
+        internal static extern void StrArraySetStrings(StrArrayObj* p0, std.StringList* p1);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
@@ -630,7 +630,7 @@ using DotNetAdapterManagedSupport;
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern wb* ParameterResolveObject(DotNetParameter* p0, wb* p1, SequenceContext* p2, TS.PropertyObject* p3, DynamicString* p4);
+        internal static extern TestObjectHolder* ParameterResolveObject(DotNetParameter* p0, TestObjectHolder* p1, SequenceContext* p2, TS.PropertyObject* p3, DynamicString* p4);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
@@ -681,11 +681,11 @@ using DotNetAdapterManagedSupport;
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void ParameterSetEnumValues(DotNetParameter* p0, StringVector* p1, std.uy* p2, TSDotNetTypes p3);
+        internal static extern void ParameterSetEnumValues(DotNetParameter* p0, StringVector* p1, std.NumberVector* p2, TSDotNetTypes p3);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void ParameterSetDimensions(DotNetParameter* p0, std.wu* p1);
+        internal static extern void ParameterSetDimensions(DotNetParameter* p0, std.IntVector* p1);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
@@ -717,7 +717,7 @@ using DotNetAdapterManagedSupport;
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern gg* ModuleGetObject(DotNetModule* p0, gg* p1);
+        internal static extern IUnknownPtr* ModuleGetObject(DotNetModule* p0, IUnknownPtr* p1);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
@@ -734,7 +734,7 @@ using DotNetAdapterManagedSupport;
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern uv* ModuleGetContext(DotNetModule* p0, uv* p1);
+        internal static extern ContextHolder* ModuleGetContext(DotNetModule* p0, ContextHolder* p1);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
@@ -760,7 +760,7 @@ using DotNetAdapterManagedSupport;
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern gg* GetObjectHolder(gg* p0, uint p1, [MarshalAs(UnmanagedType.U1)] bool p2);
+        internal static extern IUnknownPtr* GetObjectHolder(IUnknownPtr* p0, uint p1, [MarshalAs(UnmanagedType.U1)] bool p2);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
@@ -827,7 +827,7 @@ using DotNetAdapterManagedSupport;
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern rc* TestObjectGetProperty(TestObject* p0, rc* p1, String* p2, TestObject.Options p3);
+        internal static extern TestObjectRef* TestObjectGetProperty(TestObject* p0, TestObjectRef* p1, String* p2, TestObject.Options p3);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
@@ -926,21 +926,21 @@ using DotNetAdapterManagedSupport;
         internal static extern String* AssemblyIdGetName(DotNetAssemblyId* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void NumberVectorClear(std.uy* p0);
+        internal static extern void NumberVectorClear(std.NumberVector* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void NumberVectorReserve(std.uy* p0, uint p1);
+        internal static extern void NumberVectorReserve(std.NumberVector* p0, uint p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void NumberVectorPushBack(std.uy* p0, TestStandNumber* p1);
+        internal static extern void NumberVectorPushBack(std.NumberVector* p0, TestStandNumber* p1);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void DestroyStringList(std.rh* p0);
+        internal static extern void DestroyStringList(std.StringList* p0);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void StringListAppend(std.rh* p0, DynamicString* p1);
+        internal static extern void StringListAppend(std.StringList* p0, DynamicString* p1);
         [DllImport("TestStandEngine", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
         [MethodImpl(MethodImplOptions.Unmanaged)]
         [SuppressUnmanagedCodeSecurity]
@@ -1026,7 +1026,7 @@ using DotNetAdapterManagedSupport;
         [FixedAddressValueType]
         internal static delegate*<void>* __onexitbegin_app_domain;
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static bool ManagedObjectPtrIsValid(du* e)
+        internal static bool ManagedObjectPtrIsValid(IManagedObjectPtr* e)
         {
             int p;
             if (*(int*)e == 0)
@@ -1039,7 +1039,7 @@ using DotNetAdapterManagedSupport;
             }
             return (((byte)p))!=0;
         }
-        internal static IManagedObject* ManagedObjectPtrGet(du* e)
+        internal static IManagedObject* ManagedObjectPtrGet(IManagedObjectPtr* e)
         {
             uint p = (uint)(*(int*)e);
             if (p == 0U)
@@ -1048,11 +1048,11 @@ using DotNetAdapterManagedSupport;
             }
             return ((IManagedObject*)p);
         }
-        internal static ITSDotNetAppDomainHolder** AppDomainHolderPtrAddress(ed* e)
+        internal static ITSDotNetAppDomainHolder** AppDomainHolderPtrAddress(ITSDotNetAppDomainHolderPtr* e)
         {
             return ((ITSDotNetAppDomainHolder**)e);
         }
-        internal static ITSDotNetAppDomainHolder* AppDomainHolderPtrGet(ed* e)
+        internal static ITSDotNetAppDomainHolder* AppDomainHolderPtrGet(ITSDotNetAppDomainHolderPtr* e)
         {
             uint p = (uint)(*(int*)e);
             if (p == 0U)
@@ -1061,37 +1061,37 @@ using DotNetAdapterManagedSupport;
             }
             return ((ITSDotNetAppDomainHolder*)p);
         }
-        internal static gg* UnknownPtrInit(gg* e)
+        internal static IUnknownPtr* UnknownPtrInit(IUnknownPtr* e)
         {
             *(int*)e = 0;
             return e;
         }
         internal static void DestroyNarrowString1(std.gl* e)
         {
-            DestroyStringStorage(((std.gt._Bxty*)e));
+            DestroyStringStorage(((std.NarrowString._Bxty*)e));
         }
         internal static void DestroyWideString1(std.gm* e)
         {
-            DestroyWideStringStorage(((std.gu._Bxty*)e));
+            DestroyWideStringStorage(((std.WideString._Bxty*)e));
         }
         internal static void DestroyNarrowString2(std.gp* e)
         {
-            DestroyStringStorage(((std.gt._Bxty*)e));
+            DestroyStringStorage(((std.NarrowString._Bxty*)e));
         }
         internal static void DestroyWideString2(std.gq* e)
         {
-            DestroyWideStringStorage(((std.gu._Bxty*)e));
+            DestroyWideStringStorage(((std.WideString._Bxty*)e));
         }
-        internal static void DestroyNarrowString3(std.gt* e)
+        internal static void DestroyNarrowString3(std.NarrowString* e)
         {
-            DestroyStringStorage(((std.gt._Bxty*)e));
+            DestroyStringStorage(((std.NarrowString._Bxty*)e));
         }
-        internal static void DestroyWideString3(std.gu* e)
+        internal static void DestroyWideString3(std.WideString* e)
         {
-            DestroyWideStringStorage(((std.gu._Bxty*)e));
+            DestroyWideStringStorage(((std.WideString._Bxty*)e));
         }
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static bool UnknownPtrNotEqualsNull(gg* e, int @null)
+        internal static bool UnknownPtrNotEqualsNull(IUnknownPtr* e, int @null)
         {
             if (@null != 0)
             {
@@ -1099,7 +1099,7 @@ using DotNetAdapterManagedSupport;
             }
             return *(int*)e != 0;
         }
-        internal static IUnknown* UnknownPtrGet(gg* e)
+        internal static IUnknown* UnknownPtrGet(IUnknownPtr* e)
         {
             uint p = (uint)(*(int*)e);
             if (p == 0U)
@@ -1109,7 +1109,7 @@ using DotNetAdapterManagedSupport;
             return (IUnknown*)p;
         }
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static bool UnknownPtrEqualsNull(gg* e, int @null)
+        internal static bool UnknownPtrEqualsNull(IUnknownPtr* e, int @null)
         {
             if (@null != 0)
             {
@@ -1234,7 +1234,7 @@ using DotNetAdapterManagedSupport;
         }
         internal static void* DeleteThisPtrHolder(UnmanagedDataForThisPtrHolder* e, uint flags)
         {
-            bsf(e);
+            DestroyUnmanagedDataForThisPtrHolder(e);
             if ((flags & 1u) != 0u)
             {
                 delete((void*)e, 24u);
@@ -1319,7 +1319,7 @@ using DotNetAdapterManagedSupport;
             return (TSDotNetTypes)TSUtilities.ConvertTypeToTestStandType(dotNetArgType);
         }
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static bool ObjectHolderPtrIsValid(rw* e)
+        internal static bool ObjectHolderPtrIsValid(ITSDotNetObjectHolderPtr* e)
         {
             int p;
             if (*(int*)e == 0)
@@ -1332,7 +1332,7 @@ using DotNetAdapterManagedSupport;
             }
             return ((byte)p) != 0;
         }
-        internal static ITSDotNetObjectHolder* ObjectHolderPtrGet(rw* e)
+        internal static ITSDotNetObjectHolder* ObjectHolderPtrGet(ITSDotNetObjectHolderPtr* e)
         {
             uint p = (uint)(*(int*)e);
             if (p == 0U)
@@ -1341,22 +1341,22 @@ using DotNetAdapterManagedSupport;
             }
             return (ITSDotNetObjectHolder*)p;
         }
-        internal static ITSDotNetObjectHolder* ObjectHolderPtrGetRaw(rw* e)
+        internal static ITSDotNetObjectHolder* ObjectHolderPtrGetRaw(ITSDotNetObjectHolderPtr* e)
         {
             return (ITSDotNetObjectHolder*)(*(int*)e);
         }
-        internal static rw* ObjectHolderPtrMove(rw* e, rw* cp)
+        internal static ITSDotNetObjectHolderPtr* ObjectHolderPtrMove(ITSDotNetObjectHolderPtr* e, ITSDotNetObjectHolderPtr* cp)
         {
             *(int*)e = *(int*)cp;
             *(int*)cp = 0;
             return e;
         }
-        internal static rw* ObjectHolderPtrInit(rw* e)
+        internal static ITSDotNetObjectHolderPtr* ObjectHolderPtrInit(ITSDotNetObjectHolderPtr* e)
         {
             *(int*)e = 0;
             return e;
         }
-        internal static TS.DotNetArgument* ArgumentPtrGet(abf* e)
+        internal static TS.DotNetArgument* ArgumentPtrGet(DotNetArgumentPtr* e)
         {
             uint p = (uint)(*(int*)e);
             if (p == 0U)
@@ -1365,23 +1365,23 @@ using DotNetAdapterManagedSupport;
             }
             return (TS.DotNetArgument*)p;
         }
-        internal static TS.DotNetArgument* ArgumentPtrDetach(abf* e)
+        internal static TS.DotNetArgument* ArgumentPtrDetach(DotNetArgumentPtr* e)
         {
             int p = *(int*)e;
             *(int*)e = 0;
             return (TS.DotNetArgument*)p;
         }
-        internal static TS.DotNetArguments* ArgumentsPtrGetRaw(abg* e)
+        internal static TS.DotNetArguments* ArgumentsPtrGetRaw(DotNetArgumentsPtr* e)
         {
             return (TS.DotNetArguments*)(*(int*)e);
         }
-        internal static TS.DotNetArguments* ArgumentsPtrDetach(abg* e)
+        internal static TS.DotNetArguments* ArgumentsPtrDetach(DotNetArgumentsPtr* e)
         {
             int p = *(int*)e;
             *(int*)e = 0;
             return (TS.DotNetArguments*)p;
         }
-        internal static TS.DotNetModuleArguments* ModuleArgumentsPtrGet(abh* e)
+        internal static TS.DotNetModuleArguments* ModuleArgumentsPtrGet(DotNetModuleArgumentsPtr* e)
         {
             uint p = (uint)(*(int*)e);
             if (p == 0U)
@@ -1390,17 +1390,17 @@ using DotNetAdapterManagedSupport;
             }
             return (TS.DotNetModuleArguments*)p;
         }
-        internal static TS.PropertyObject* PropertyObjectPtrGetRaw(ng* e)
+        internal static TS.PropertyObject* PropertyObjectPtrGetRaw(PropertyObjectPtr* e)
         {
             return (TS.PropertyObject*)(*(int*)e);
         }
-        internal static ng* PropertyObjectPtrMove(ng* e, ng* cp)
+        internal static PropertyObjectPtr* PropertyObjectPtrMove(PropertyObjectPtr* e, PropertyObjectPtr* cp)
         {
             *(int*)e = *(int*)cp;
             *(int*)cp = 0;
             return e;
         }
-        internal static ng* PropertyObjectPtrInit(ng* e, int @null)
+        internal static PropertyObjectPtr* PropertyObjectPtrInit(PropertyObjectPtr* e, int @null)
         {
             *(int*)e = 0;
             if (@null != 0)
@@ -1410,7 +1410,7 @@ using DotNetAdapterManagedSupport;
             return e;
         }
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static bool UnknownPtrIsValid(gg* e)
+        internal static bool UnknownPtrIsValid(IUnknownPtr* e)
         {
             int p;
             if (*(int*)e == 0)
@@ -1423,23 +1423,23 @@ using DotNetAdapterManagedSupport;
             }
             return ((byte)p) != 0;
         }
-        internal static IUnknown* UnknownPtrGetRaw(gg* e)
+        internal static IUnknown* UnknownPtrGetRaw(IUnknownPtr* e)
         {
             return (IUnknown*)(*(int*)e);
         }
-        internal static IUnknown* UnknownPtrDetach(gg* e)
+        internal static IUnknown* UnknownPtrDetach(IUnknownPtr* e)
         {
             int p = *(int*)e;
             *(int*)e = 0;
             return (IUnknown*)p;
         }
-        internal static gg* UnknownPtrMove(gg* e, gg* cp)
+        internal static IUnknownPtr* UnknownPtrMove(IUnknownPtr* e, IUnknownPtr* cp)
         {
             *(int*)e = *(int*)cp;
             *(int*)cp = 0;
             return e;
         }
-        internal static gg* UnknownPtrInit(gg* e, int @null)
+        internal static IUnknownPtr* UnknownPtrInit(IUnknownPtr* e, int @null)
         {
             *(int*)e = 0;
             if (@null != 0)
@@ -1448,29 +1448,29 @@ using DotNetAdapterManagedSupport;
             }
             return e;
         }
-        internal static IDispatch* DispatchPtrGetRaw(abi* e)
+        internal static IDispatch* DispatchPtrGetRaw(IDispatchPtr* e)
         {
             return (IDispatch*)(*(int*)e);
         }
-        internal static abi* DispatchPtrInit(abi* e)
+        internal static IDispatchPtr* DispatchPtrInit(IDispatchPtr* e)
         {
             *(int*)e = 0;
             return e;
         }
-        internal static abh* ModuleArgumentsPtrConstruct(abh* e, ExternalNames.DotNetModuleArguments* p)
+        internal static DotNetModuleArgumentsPtr* ModuleArgumentsPtrConstruct(DotNetModuleArgumentsPtr* e, ExternalNames.DotNetModuleArguments* p)
         {
             *(int*)e = 0;
-            int hr = bvz(e, p);
+            int hr = ModuleArgumentsPtrQueryInterface(e, p);
             if (hr < 0 && hr != -2147467262)
             {
                 _com_issue_error(hr);
             }
             return e;
         }
-        internal static rw* ObjectHolderPtrConstruct(rw* e, IUnknown* p)
+        internal static ITSDotNetObjectHolderPtr* ObjectHolderPtrConstruct(ITSDotNetObjectHolderPtr* e, IUnknown* p)
         {
             *(int*)e = 0;
-            int hr = bwa(e, p);
+            int hr = ObjectHolderPtrQueryInterface(e, p);
             if (hr < 0 && hr != -2147467262)
             {
                 _com_issue_error(hr);
@@ -1478,7 +1478,7 @@ using DotNetAdapterManagedSupport;
             return e;
         }
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static bool ObjectHolderPtrNotEqualsNull(rw* e, int @null)
+        internal static bool ObjectHolderPtrNotEqualsNull(ITSDotNetObjectHolderPtr* e, int @null)
         {
             if (@null != 0)
             {
@@ -1487,7 +1487,7 @@ using DotNetAdapterManagedSupport;
             return *(int*)e != 0;
         }
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static bool ObjectHolderPtrEqualsNull(rw* e, int @null)
+        internal static bool ObjectHolderPtrEqualsNull(ITSDotNetObjectHolderPtr* e, int @null)
         {
             if (@null != 0)
             {
@@ -1496,7 +1496,7 @@ using DotNetAdapterManagedSupport;
             return *(int*)e == 0;
         }
         [SpecialName]
-        internal static std.agv* CopyPathEntry(std.agv* e, std.agv* source)
+        internal static std.PathEntry* CopyPathEntry(std.PathEntry* e, std.PathEntry* source)
         {
             *(int*)e = *(int*)source;
             CopyPath((Path*)((nint)e + 4), (Path*)((nint)source + 4));
@@ -1550,7 +1550,7 @@ using DotNetAdapterManagedSupport;
             uint p = (uint)(*(int*)e);
             if (p != 0u)
             {
-                bxf((_bstr_t.Data_t*)p);
+                BstrDataRelease((_bstr_t.Data_t*)p);
                 *(int*)e = 0;
             }
         }
@@ -1559,7 +1559,7 @@ using DotNetAdapterManagedSupport;
             uint p = (uint)(*(int*)e);
             if (p != 0u)
             {
-                bxf((_bstr_t.Data_t*)p);
+                BstrDataRelease((_bstr_t.Data_t*)p);
                 *(int*)e = 0;
             }
         }
@@ -1697,7 +1697,7 @@ using DotNetAdapterManagedSupport;
                 }
                 _com_issue_error(hr);
             }
-            bxs((void*)e, 16u, (void*)varSrc, 16u);
+            memcpy_s((void*)e, 16u, (void*)varSrc, 16u);
             *(short*)varSrc = 0;
             return e;
         }
@@ -1747,12 +1747,12 @@ using DotNetAdapterManagedSupport;
         [return: MarshalAs(UnmanagedType.U1)]
         internal static bool IsNativeInitializationPending()
         {
-            return (hef() && !bne) || (heg() && !bnl && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
+            return (DefaultDomainHasPerProcess() && !DefaultDomainInitializedPerProcess) || (DefaultDomainHasNative() && !DefaultDomainInitializedNativeFromCctor && __scrt_current_native_startup_state == __scrt_native_startup_state.uninitialized);
         }
         [return: MarshalAs(UnmanagedType.U1)]
         internal static bool IsDefaultDomainNativeInitialized()
         {
-            return bnc;
+            return DefaultDomainEntered;
         }
         internal static void ResetInitialized()
         {
@@ -1785,14 +1785,14 @@ using DotNetAdapterManagedSupport;
         [SecuritySafeCritical]
         internal static void InitializeDefaultAppDomain(LanguageSupport* e)
         {
-            GcRootSetString((azj*)e, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-            hej();
+            GcRootSetString((GcRoot*)e, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+            InitializeDefaultDomain();
         }
         [SecurityCritical]
         [DebuggerStepThrough]
         internal static void InitializeUninitializer(LanguageSupport* e)
         {
-            GcRootSetString((azj*)e, "The C++ module failed to load during registration for the unload events.\n");
+            GcRootSetString((GcRoot*)e, "The C++ module failed to load during registration for the unload events.\n");
             RegisterModuleUninitializer(new EventHandler(DomainUnload));
         }
         [SecurityCritical]
@@ -1804,14 +1804,14 @@ using DotNetAdapterManagedSupport;
         internal static int UninitializeDefaultDomain(void* cookie)
         {
             _exit_callback();
-            bne = false;
-            if (bni)
+            DefaultDomainInitializedPerProcess = false;
+            if (DefaultDomainInitializedNative)
             {
                 _cexit();
                 __scrt_current_native_startup_state = __scrt_native_startup_state.uninitialized;
-                bni = false;
+                DefaultDomainInitializedNative = false;
             }
-            bnl = false;
+            DefaultDomainInitializedNativeFromCctor = false;
             return 0;
         }
         [SecurityCritical]
@@ -1821,11 +1821,11 @@ using DotNetAdapterManagedSupport;
         {
             if (Initialized != 0 && Interlocked.Exchange(ref Uninitialized, 1) == 0)
             {
-                bool lastDomain = Interlocked.Decrement(ref bnf) == 0;
+                bool lastDomain = Interlocked.Decrement(ref AllDomainsCount) == 0;
                 UninitializeAppDomain();
                 if (lastDomain)
                 {
-                    hfa();
+                    UninitializeDefaultDomain();
                 }
             }
         }
@@ -1836,11 +1836,11 @@ using DotNetAdapterManagedSupport;
         {
             try
             {
-                bool lastDomain = Interlocked.Decrement(ref bnf) == 0;
+                bool lastDomain = Interlocked.Decrement(ref AllDomainsCount) == 0;
                 UninitializeAppDomain();
                 if (lastDomain)
                 {
-                    hfa();
+                    UninitializeDefaultDomain();
                 }
             }
             catch (Exception nestedException)
@@ -1855,13 +1855,13 @@ using DotNetAdapterManagedSupport;
         [SecurityCritical]
         internal static LanguageSupport* ConstructLanguageSupport(LanguageSupport* e)
         {
-            GcRootConstruct((azj*)e);
+            GcRootConstruct((GcRoot*)e);
             return e;
         }
         [SecurityCritical]
         internal static void DestroyLanguageSupport(LanguageSupport* e)
         {
-            GcRootFree((azj*)e);
+            GcRootFree((GcRoot*)e);
         }
         [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
         [SecurityCritical]
@@ -1872,17 +1872,17 @@ using DotNetAdapterManagedSupport;
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
-                GcRootSetString((azj*)e, "The C++ module failed to load.\n");
+                GcRootSetString((GcRoot*)e, "The C++ module failed to load.\n");
                 RuntimeHelpers.PrepareConstrainedRegions();
                 try
                 {
                 }
                 finally
                 {
-                    Interlocked.Increment(ref bnf);
+                    Interlocked.Increment(ref AllDomainsCount);
                     countIncremented = true;
                 }
-                hex(e);
+                DoInitializeLanguageSupport(e);
             }
             catch (Exception exception)
             {
@@ -1890,7 +1890,7 @@ using DotNetAdapterManagedSupport;
                 {
                     Cleanup(e, exception);
                 }
-                ThrowModuleLoadException(GcRootGetString((azj*)e), exception);
+                ThrowModuleLoadException(GcRootGetString((GcRoot*)e), exception);
             }
             catch
             {
@@ -1898,11 +1898,11 @@ using DotNetAdapterManagedSupport;
                 {
                     Cleanup(e, null);
                 }
-                ThrowModuleLoadException(GcRootGetString((azj*)e), (Exception)null);
+                ThrowModuleLoadException(GcRootGetString((GcRoot*)e), (Exception)null);
             }
         }
         [SecuritySafeCritical]
-        internal static string GcRootGetString(azj* e)
+        internal static string GcRootGetString(GcRoot* e)
         {
             IntPtr handlePointer = new IntPtr(*(int*)e);
             GCHandle handle = (GCHandle)handlePointer;
@@ -1910,7 +1910,7 @@ using DotNetAdapterManagedSupport;
         }
         [DebuggerStepThrough]
         [SecurityCritical]
-        internal static azj* GcRootSetString(azj* e, string t)
+        internal static GcRoot* GcRootSetString(GcRoot* e, string t)
         {
             IntPtr handlePointer = new IntPtr(*(int*)e);
             GCHandle handle = (GCHandle)handlePointer;
@@ -1919,7 +1919,7 @@ using DotNetAdapterManagedSupport;
         }
         [DebuggerStepThrough]
         [SecurityCritical]
-        internal static void GcRootFree(azj* e)
+        internal static void GcRootFree(GcRoot* e)
         {
             IntPtr handlePointer = new IntPtr(*(int*)e);
             GCHandle handle = (GCHandle)handlePointer;
@@ -1928,7 +1928,7 @@ using DotNetAdapterManagedSupport;
         }
         [SecuritySafeCritical]
         [DebuggerStepThrough]
-        internal static azj* GcRootConstruct(azj* e)
+        internal static GcRoot* GcRootConstruct(GcRoot* e)
         {
             IntPtr handlePointer = (IntPtr)GCHandle.Alloc((object)null);
             *(int*)e = (int)handlePointer.ToPointer();
@@ -1950,7 +1950,7 @@ using DotNetAdapterManagedSupport;
         internal static void SetLock(object value)
         {
             LockHandle = null;
-            hfm(value);
+            AllocateLockHandle(value);
         }
         [SecurityCritical]
         [DebuggerStepThrough]
@@ -1958,7 +1958,7 @@ using DotNetAdapterManagedSupport;
         internal static bool IsLockInitialized()
         {
             int e;
-            if (hfn() == null)
+            if (GetLockObject() == null)
             {
                 e = 0;
             }
@@ -1986,20 +1986,20 @@ using DotNetAdapterManagedSupport;
             LockRefCount = LockRefCount - 1;
             if (LockRefCount == 0)
             {
-                hfo();
+                FreeLockHandle();
             }
         }
         [DebuggerStepThrough]
         [SecurityCritical]
         internal static void EnterLock()
         {
-            Monitor.Enter(hfn());
+            Monitor.Enter(GetLockObject());
         }
         [DebuggerStepThrough]
         [SecurityCritical]
         internal static void ExitLock()
         {
-            Monitor.Exit(hfn());
+            Monitor.Exit(GetLockObject());
         }
         [DebuggerStepThrough]
         [SecurityCritical]
@@ -2150,9 +2150,9 @@ using DotNetAdapterManagedSupport;
                 if (AllocateGlobalLock() == dir)
                 {
                     var p = Marshal.AllocHGlobal(128);
-                    bnv = ((delegate*<void>*)EncodePointer(p.ToPointer()));
-                    bnz = bnv;
-                    bnw = 32u;
+                    __onexitbegin_m = ((delegate*<void>*)EncodePointer(p.ToPointer()));
+                    __onexitend_m = __onexitbegin_m;
+                    __exit_list_size = 32u;
                     e = 1;
                 }
                 return e;

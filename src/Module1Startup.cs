@@ -12,21 +12,21 @@ using System.Security;
     {
         #region Field declarations
         [FixedAddressValueType]
-        internal static bool bne;
+        internal static bool DefaultDomainInitializedPerProcess;
         [FixedAddressValueType]
-        internal static bool bnl;
+        internal static bool DefaultDomainInitializedNativeFromCctor;
         [FixedAddressValueType]
-        internal static bool bnc;
+        internal static bool DefaultDomainEntered;
         [FixedAddressValueType]
-        internal static bool bni;
+        internal static bool DefaultDomainInitializedNative;
         [FixedAddressValueType]
-        internal static int bnf;
+        internal static int AllDomainsCount;
         [FixedAddressValueType]
-        internal static delegate*<void>* bnv;
+        internal static delegate*<void>* __onexitbegin_m;
         [FixedAddressValueType]
-        internal static delegate*<void>* bnz;
+        internal static delegate*<void>* __onexitend_m;
         [FixedAddressValueType]
-        internal static uint bnw;
+        internal static uint __exit_list_size;
         [FixedAddressValueType]
         internal static uint __scrt_native_dllmain_reason;
         [FixedAddressValueType]
@@ -34,20 +34,20 @@ using System.Security;
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static extern bool hef();
+        internal static extern bool DefaultDomainHasPerProcess();
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
         [return: MarshalAs(UnmanagedType.U1)]
-        internal static extern bool heg();
+        internal static extern bool DefaultDomainHasNative();
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void hej();
+        internal static extern void InitializeDefaultDomain();
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void hex(LanguageSupport* p0);
+        internal static extern void DoInitializeLanguageSupport(LanguageSupport* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void hfa();
+        internal static extern void UninitializeDefaultDomain();
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
         internal static extern void _app_exit_callback();
@@ -56,48 +56,48 @@ using System.Security;
         internal static extern void _exit_callback();
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void bsf(UnmanagedDataForThisPtrHolder* p0);
+        internal static extern void DestroyUnmanagedDataForThisPtrHolder(UnmanagedDataForThisPtrHolder* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern int bvz(abh* p0, ExternalNames.DotNetModuleArguments* p1);
+        internal static extern int ModuleArgumentsPtrQueryInterface(DotNetModuleArgumentsPtr* p0, ExternalNames.DotNetModuleArguments* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern int bwa(rw* p0, IUnknown* p1);
+        internal static extern int ObjectHolderPtrQueryInterface(ITSDotNetObjectHolderPtr* p0, IUnknown* p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void bxf(_bstr_t.Data_t* p0);
+        internal static extern void BstrDataRelease(_bstr_t.Data_t* p0);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern void bxs(void* p0, uint p1, void* p2, uint p3);
+        internal static extern void memcpy_s(void* p0, uint p1, void* p2, uint p3);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
         internal static extern void __ehvec_dtor(void* p0, uint p1, uint p2, delegate*<void*, void> p3);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern gg* btt(gg* p0, int p1);
+        internal static extern IUnknownPtr* UnknownPtrAssign(IUnknownPtr* p0, int p1);
         [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
         [SuppressUnmanagedCodeSecurity]
-        internal static extern gg* hox(gg* p0, gg* p1);
+        internal static extern IUnknownPtr* UnknownPtrAssign(IUnknownPtr* p0, IUnknownPtr* p1);
         #endregion
         #region Method definitions
         [SecurityCritical]
-        internal static void hfm(object value)
+        internal static void AllocateLockHandle(object value)
         {
             LockHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
         }
         [SecurityCritical]
-        internal static object hfn()
+        internal static object GetLockObject()
         {
             ValueType handle = GetLockHandle();
             return handle == null ? null : ((GCHandle)handle).Target;
         }
         [SecurityCritical]
-        internal static void hfo()
+        internal static void FreeLockHandle()
         {
             ((GCHandle)GetLockHandle()).Free();
             LockHandle = null;
         }
-        internal static object bsk(int unknownPtr)
+        internal static object GetObjectForIUnknown(int unknownPtr)
         {
             return Marshal.GetObjectForIUnknown(new IntPtr(unknownPtr));
         }

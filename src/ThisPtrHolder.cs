@@ -25,8 +25,8 @@ namespace DotNetAdapterManagedSupport
         public unsafe ThisPtrHolder()
         {
             UnmanagedDataForThisPtrHolder* ptr = (UnmanagedDataForThisPtrHolder*)Module1.@new(24U);
-            Module1.UnknownPtrInit((gg*)ptr);
-            Module1.ConstructTestObjectRef((rc*)((byte*)ptr + 4));
+            Module1.UnknownPtrInit((IUnknownPtr*)ptr);
+            Module1.ConstructTestObjectRef((TestObjectRef*)((byte*)ptr + 4));
             *(int*)((byte*)ptr + 8) = 0;
             Module1.ConstructDynamicString((DynamicString*)((byte*)ptr + 12));
             this.mUnmanagedData = (IntPtr)((void*)ptr);
@@ -37,7 +37,7 @@ namespace DotNetAdapterManagedSupport
             UnmanagedDataForThisPtrHolder* ptr = (UnmanagedDataForThisPtrHolder*)((void*)this.mUnmanagedData);
             if (ptr != null)
             {
-                Module1.bsf(ptr);
+                Module1.DestroyUnmanagedDataForThisPtrHolder(ptr);
                 Module1.delete((void*)ptr, 24U);
             }
         }
@@ -52,8 +52,8 @@ namespace DotNetAdapterManagedSupport
             this.mFieldOwnerInstance = null;
             this.mThisPtrAsDotNetObject = null;
             this.mAPIArgumentsWrapper = null;
-            Module1.btt((gg*)ptr, 0);
-            Module1.TestObjectRefReset((rc*)((byte*)ptr + 4));
+            Module1.UnknownPtrAssign((IUnknownPtr*)ptr, 0);
+            Module1.TestObjectRefReset((TestObjectRef*)((byte*)ptr + 4));
             *(int*)((byte*)ptr + 8) = 0;
             Module1.DynamicStringAssign((DynamicString*)((byte*)ptr + 12), Module1.GetEmptyDynamicString());
         }
@@ -70,8 +70,8 @@ namespace DotNetAdapterManagedSupport
             thisPtrHolder.mFieldOwnerInstance = this.mFieldOwnerInstance;
             thisPtrHolder.mThisPtrAsDotNetObject = this.mThisPtrAsDotNetObject;
             thisPtrHolder.mAPIArgumentsWrapper = this.mAPIArgumentsWrapper;
-            Module1.hox((gg*)ptr2, (gg*)ptr);
-            Module1.TestObjectRefAssign((rc*)((byte*)ptr2 + 4), (rc*)((byte*)ptr + 4));
+            Module1.UnknownPtrAssign((IUnknownPtr*)ptr2, (IUnknownPtr*)ptr);
+            Module1.TestObjectRefAssign((TestObjectRef*)((byte*)ptr2 + 4), (TestObjectRef*)((byte*)ptr + 4));
             *(int*)((byte*)ptr2 + 8) = *(int*)((byte*)ptr + 8);
             Module1.DynamicStringAssign((DynamicString*)((byte*)ptr2 + 12), (DynamicString*)((byte*)ptr + 12));
             return thisPtrHolder;
@@ -88,14 +88,14 @@ namespace DotNetAdapterManagedSupport
             if (this.HasStructNeedingUpdates())
             {
                 UnmanagedDataForThisPtrHolder* ptr = (UnmanagedDataForThisPtrHolder*)((void*)this.mUnmanagedData);
-                object managedOutputStructObj = Module1.bsk(*(int*)ptr);
+                object managedOutputStructObj = Module1.GetObjectForIUnknown(*(int*)ptr);
                 if (this.mStructDefInfo != null)
                 {
                     DotNetArgumentWrapper dotNetArgumentWrapper = new DotNetArgumentWrapper(this.mAPIArgumentsWrapper, 0);
                     bool flag = false;
                     try
                     {
-                        this.mCallManager.ProcessOutputStructArgument(appDomainHolder, managedOutputStructObj, *(int*)((byte*)ptr + 8), Module1.TestObjectRefGet((rc*)((byte*)ptr + 4)), dotNetArgumentWrapper, (String*)((byte*)ptr + 12), this.mStructAssemblyInfo, this.mStructDefInfo, sequenceContext, 0);
+                        this.mCallManager.ProcessOutputStructArgument(appDomainHolder, managedOutputStructObj, *(int*)((byte*)ptr + 8), Module1.TestObjectRefGet((TestObjectRef*)((byte*)ptr + 4)), dotNetArgumentWrapper, (String*)((byte*)ptr + 12), this.mStructAssemblyInfo, this.mStructDefInfo, sequenceContext, 0);
                         flag = true;
                     }
                     finally

@@ -2,7 +2,7 @@
 // module fails to initialise.
 using System;
 
-namespace b
+namespace CrtImplementationDetails
 {
     internal class ModuleLoadException : Exception
     {

@@ -7,24 +7,36 @@ internal struct ArrayDataPointer { }
 internal struct ArrayIndex { }
 internal struct ArrayObj { }
 internal struct BoolArrayObj { }
+internal struct ContextHolder { }
 internal struct DebugManagerBase { }
+internal struct DotNetArgumentPtr { }
+internal struct DotNetArgumentsPtr { }
 internal struct DotNetAssemblyId { }
 internal struct DotNetModule { }
+internal struct DotNetModuleArgumentsPtr { }
 internal struct DotNetParameter { }
 internal struct DynamicString { }
 internal struct EnumObj { }
+internal struct GcRoot { }
 internal struct HWND__ { }
 internal struct IDispatch { }
+internal struct IDispatchPtr { }
 internal struct IManagedObject { }
+internal struct IManagedObjectPtr { }
 internal struct ITSDotNetAppDomainHolder { }
+internal struct ITSDotNetAppDomainHolderPtr { }
 internal struct ITSDotNetObjectHolder { }
+internal struct ITSDotNetObjectHolderPtr { }
 internal struct IUnknown { }
+internal struct IUnknownPtr { }
 internal struct LanguageSupport { }
 internal struct Lockable { }
 internal struct Locker { }
 internal struct NumArrayObj { }
 internal struct OSCriticalSection { }
+internal struct ObjectArrayHolder { }
 internal struct ParseOptions { }
+internal struct PropertyObjectPtr { }
 internal struct RString { }
 internal struct RefArrayObj { }
 internal struct SequenceContext { }
@@ -34,6 +46,8 @@ internal struct TSAppDomainHolder { }
 internal struct TSAppDomainInitializer { }
 internal struct TSDotNetObjectHolder { }
 internal struct TestObjectArrayObj { }
+internal struct TestObjectHolder { }
+internal struct TestObjectRef { }
 internal struct TestStandNumber { }
 internal struct UnmanagedDataForThisPtrHolder { }
 internal struct _EXCEPTION_POINTERS { }
@@ -43,22 +57,8 @@ internal struct _SECURITY_ATTRIBUTES { }
 internal struct _variant_t { }
 internal struct tagSAFEARRAY { }
 internal struct tagVARIANT { }
-internal struct abf { }
-internal struct abg { }
-internal struct abh { }
-internal struct abi { }
-internal struct azj { }
-internal struct du { }
-internal struct ed { }
-internal struct gg { }
-internal struct ne { }
-internal struct ng { }
-internal struct rc { }
-internal struct rw { }
-internal struct uv { }
 internal struct vm { }
 internal struct vo { }
-internal struct wb { }
 
 internal struct DotNetCall
 {
@@ -150,7 +150,10 @@ namespace ATL
 
 namespace std
 {
-    internal struct agv { }
+    internal struct IntVector { }
+    internal struct NumberVector { }
+    internal struct PathEntry { }
+    internal struct StringList { }
     internal struct alb { }
     internal struct alc { }
     internal struct db { }
@@ -164,16 +167,13 @@ namespace std
     internal struct jn { }
     internal struct jp { }
     internal struct jq { }
-    internal struct rh { }
-    internal struct uy { }
-    internal struct wu { }
 
-    internal struct gt
+    internal struct NarrowString
     {
         internal struct _Bxty { }
     }
 
-    internal struct gu
+    internal struct WideString
     {
         internal struct _Bxty { }
     }
