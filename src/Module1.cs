@@ -1028,16 +1028,7 @@ using DotNetAdapterManagedSupport;
         [return: MarshalAs(UnmanagedType.U1)]
         internal static bool ManagedObjectPtrIsValid(IManagedObjectPtr* e)
         {
-            int p;
-            if (*(int*)e == 0)
-            {
-                p = 0;
-            }
-            else
-            {
-                p = 1;
-            }
-            return (((byte)p))!=0;
+            return *(int*)e != 0;
         }
         internal static IManagedObject* ManagedObjectPtrGet(IManagedObjectPtr* e)
         {
@@ -1237,9 +1228,9 @@ using DotNetAdapterManagedSupport;
             DestroyUnmanagedDataForThisPtrHolder(e);
             if ((flags & 1u) != 0u)
             {
-                delete((void*)e, 24u);
+                delete(e, 24u);
             }
-            return (void*)e;
+            return e;
         }
         internal static void GetStructDefInfo(TSAssemblyInfo currentAssemblyInfo, TSDataTypeInfo parameterDataTypeInfo, ref TSAssemblyInfo structAssemblyInfo, ref TSStructDefInfo tsStructDefInfo, [MarshalAs(UnmanagedType.U1)] bool forRuntime)
         {
@@ -1316,21 +1307,12 @@ using DotNetAdapterManagedSupport;
                 }
             }
             *isJaggedArrayParam = isJagged;
-            return (TSDotNetTypes)TSUtilities.ConvertTypeToTestStandType(dotNetArgType);
+            return TSUtilities.ConvertTypeToTestStandType(dotNetArgType);
         }
         [return: MarshalAs(UnmanagedType.U1)]
         internal static bool ObjectHolderPtrIsValid(ITSDotNetObjectHolderPtr* e)
         {
-            int p;
-            if (*(int*)e == 0)
-            {
-                p = 0;
-            }
-            else
-            {
-                p = 1;
-            }
-            return ((byte)p) != 0;
+            return *(int*)e != 0;
         }
         internal static ITSDotNetObjectHolder* ObjectHolderPtrGet(ITSDotNetObjectHolderPtr* e)
         {
@@ -1412,16 +1394,7 @@ using DotNetAdapterManagedSupport;
         [return: MarshalAs(UnmanagedType.U1)]
         internal static bool UnknownPtrIsValid(IUnknownPtr* e)
         {
-            int p;
-            if (*(int*)e == 0)
-            {
-                p = 0;
-            }
-            else
-            {
-                p = 1;
-            }
-            return ((byte)p) != 0;
+            return *(int*)e != 0;
         }
         internal static IUnknown* UnknownPtrGetRaw(IUnknownPtr* e)
         {
@@ -1541,9 +1514,9 @@ using DotNetAdapterManagedSupport;
             BstrDataFree(e);
             if ((flags & 1u) != 0u)
             {
-                delete((void*)e, 12u);
+                delete(e, 12u);
             }
-            return (void*)e;
+            return e;
         }
         internal static void BstrFree(_bstr_t* e)
         {
@@ -1639,7 +1612,7 @@ using DotNetAdapterManagedSupport;
             {
                 if (!constructed)
                 {
-                    delete((void*)memory);
+                    delete(memory);
                 }
             }
             *(int*)e = (int)data;
@@ -1697,7 +1670,7 @@ using DotNetAdapterManagedSupport;
                 }
                 _com_issue_error(hr);
             }
-            memcpy_s((void*)e, 16u, (void*)varSrc, 16u);
+            memcpy_s(e, 16u, varSrc, 16u);
             *(short*)varSrc = 0;
             return e;
         }
@@ -1726,21 +1699,12 @@ using DotNetAdapterManagedSupport;
         [return: MarshalAs(UnmanagedType.U1)]
         internal static bool __scrt_is_safe_for_managed_code()
         {
-            int e;
-            if (__scrt_native_dllmain_reason > 1u)
-            {
-                e = 1;
-            }
-            else
-            {
-                e = 0;
-            }
-            return e != 0;
+            return __scrt_native_dllmain_reason > 1u;
         }
         [SecuritySafeCritical]
         internal static int DoNothing(void* cookie)
         {
-            GC.KeepAlive((object)int.MaxValue);
+            GC.KeepAlive(int.MaxValue);
             return 0;
         }
         [SecuritySafeCritical]
@@ -1898,7 +1862,7 @@ using DotNetAdapterManagedSupport;
                 {
                     Cleanup(e, null);
                 }
-                ThrowModuleLoadException(GcRootGetString((GcRoot*)e), (Exception)null);
+                ThrowModuleLoadException(GcRootGetString((GcRoot*)e), null);
             }
         }
         [SecuritySafeCritical]
@@ -1914,7 +1878,7 @@ using DotNetAdapterManagedSupport;
         {
             IntPtr handlePointer = new IntPtr(*(int*)e);
             GCHandle handle = (GCHandle)handlePointer;
-            handle.Target = (object)t;
+            handle.Target = t;
             return e;
         }
         [DebuggerStepThrough]
@@ -1930,7 +1894,7 @@ using DotNetAdapterManagedSupport;
         [DebuggerStepThrough]
         internal static GcRoot* GcRootConstruct(GcRoot* e)
         {
-            IntPtr handlePointer = (IntPtr)GCHandle.Alloc((object)null);
+            IntPtr handlePointer = (IntPtr)GCHandle.Alloc(null);
             *(int*)e = (int)handlePointer.ToPointer();
             return e;
         }
@@ -1941,7 +1905,7 @@ using DotNetAdapterManagedSupport;
             if (LockHandle != null)
             {
                 IntPtr handlePointer = new IntPtr(LockHandle);
-                return (ValueType)GCHandle.FromIntPtr(handlePointer);
+                return GCHandle.FromIntPtr(handlePointer);
             }
             return null;
         }
@@ -1957,16 +1921,7 @@ using DotNetAdapterManagedSupport;
         [return: MarshalAs(UnmanagedType.U1)]
         internal static bool IsLockInitialized()
         {
-            int e;
-            if (GetLockObject() == null)
-            {
-                e = 0;
-            }
-            else
-            {
-                e = 1;
-            }
-            return ((byte)e) != 0;
+            return GetLockObject() != null;
         }
         [DebuggerStepThrough]
         [SecurityCritical]
@@ -2044,79 +1999,76 @@ using DotNetAdapterManagedSupport;
         [SecurityCritical]
         internal static unsafe int _atexit_helper(delegate*<void> @func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
         {
-            bool dir = true;
             unsafe
             {
-                delegate*<void>* e,p;
-                uint s, t;
-                IntPtr y;
-                uint @as;
-                IntPtr by;
-                uint cp;
-                int @do;
-                delegate*<void> hr = null;
+                delegate*<void>* end, begin;
+                uint listSize, listBytes;
+                IntPtr fallbackList;
+                uint growCount;
+                IntPtr grownList;
+                uint growBytes;
+                int usedBytes;
+                delegate*<void> registered = null;
                 if (@func == null)
                 {
                     return -1;
                 }
              
-                if (GlobalLock() == dir)
+                if (GlobalLock())
                 {
                     try
                     {
-                        p = ((delegate*<void>*)DecodePointer((void*)*__ponexitbegin_e));
-                        e = ((delegate*<void>*)DecodePointer((void*)*__ponexitend_e));
-                        @do = (int)((((uint)e)) - ((((uint)p))));
-                        if (((((((uint)(*__pexit_list_size)) - 1)) < (((uint)(@do >> 2))))))
+                        begin = ((delegate*<void>*)DecodePointer(*__ponexitbegin_e));
+                        end = ((delegate*<void>*)DecodePointer(*__ponexitend_e));
+                        usedBytes = (int)((((uint)end)) - ((((uint)begin))));
+                        if (((((*__pexit_list_size) - 1)) < (((uint)(usedBytes >> 2)))))
                         {
                             
                             try
                             {
-                                t = (*__pexit_list_size) * 4;
-                                if (((t < 2048)))
+                                listBytes = (*__pexit_list_size) * 4;
+                                if (((listBytes < 2048)))
                                 {
-                                    cp = t;
+                                    growBytes = listBytes;
                                 }
                                 else
                                 {
-                                    cp = 2048;
+                                    growBytes = 2048;
                                 }
                                 IntPtr sz;
                                 IntPtr _Ptr;
-                                sz = new IntPtr((t + cp));
-                                _Ptr = new IntPtr(((void*)p));
-                                by = System.Runtime.InteropServices.Marshal.ReAllocHGlobal(_Ptr, sz);
-                                sz = by;
-                                e = (delegate*<void>*)(((uint)sz.ToPointer()) + @do);
-                                p = ((delegate*<void>*)sz.ToPointer());
-                                s = (*__pexit_list_size);
-                                if (((512 < s)))
+                                sz = new IntPtr((listBytes + growBytes));
+                                _Ptr = new IntPtr(begin);
+                                grownList = Marshal.ReAllocHGlobal(_Ptr, sz);
+                                end = (delegate*<void>*)(((uint)grownList.ToPointer()) + usedBytes);
+                                begin = ((delegate*<void>*)grownList.ToPointer());
+                                listSize = (*__pexit_list_size);
+                                if (((512 < listSize)))
                                 {
-                                    @as = 512;
+                                    growCount = 512;
                                 }
                                 else
                                 {
-                                    @as = s;
+                                    growCount = listSize;
                                 }
-                                *__pexit_list_size = s + @as;
+                                *__pexit_list_size = listSize + growCount;
                             }
                             catch (OutOfMemoryException)
                             {
                                 IntPtr _Ptr;
                                 var sz = new IntPtr((int)(*__pexit_list_size) * 4 + 8);
-                                _Ptr = new IntPtr(((void*)p));
-                                y = Marshal.ReAllocHGlobal(_Ptr, sz);
-                                sz = y;
-                                e = ((delegate*<void>*)((((uint)sz.ToPointer()) - ((uint)p)) + ((uint)e)));
-                                p = ((delegate*<void>*)sz.ToPointer());
+                                _Ptr = new IntPtr(begin);
+                                fallbackList = Marshal.ReAllocHGlobal(_Ptr, sz);
+                                end = ((delegate*<void>*)((((uint)fallbackList.ToPointer()) - ((uint)begin)) + ((uint)end)));
+                                begin = ((delegate*<void>*)fallbackList.ToPointer());
                                 *__pexit_list_size = *__pexit_list_size + 4;
                             }
                         }
-                        *e = @func;
-                        e = (delegate*<void>*)(((uint)e) + 4);
-                        hr = @func;
-                        *__ponexitbegin_e = (delegate*<void>*)EncodePointer(((void*)p));
-                        *__ponexitend_e = (delegate*<void>*)EncodePointer(((void*)e));
+                        *end = @func;
+                        end = (delegate*<void>*)(((uint)end) + 4);
+                        registered = @func;
+                        *__ponexitbegin_e = (delegate*<void>*)EncodePointer(begin);
+                        *__ponexitend_e = (delegate*<void>*)EncodePointer(end);
                     }
                     catch (OutOfMemoryException)
                     {
@@ -2125,7 +2077,7 @@ using DotNetAdapterManagedSupport;
                     {
                         GlobalUnlock();
                     }
-                    if (hr != null)
+                    if (registered != null)
                     {
                         return 0;
                     }
@@ -2143,32 +2095,30 @@ using DotNetAdapterManagedSupport;
         [DebuggerStepThrough]
         internal static unsafe int _initatexit_m()
         {
-            bool dir = true;
             unsafe
             {
-                int e = 0;
-                if (AllocateGlobalLock() == dir)
+                int result = 0;
+                if (AllocateGlobalLock())
                 {
-                    var p = Marshal.AllocHGlobal(128);
-                    __onexitbegin_m = ((delegate*<void>*)EncodePointer(p.ToPointer()));
+                    var exitList = Marshal.AllocHGlobal(128);
+                    __onexitbegin_m = ((delegate*<void>*)EncodePointer(exitList.ToPointer()));
                     __onexitend_m = __onexitbegin_m;
                     __exit_list_size = 32u;
-                    e = 1;
+                    result = 1;
                 }
-                return e;
+                return result;
             }
         }
         [SecurityCritical]
         [DebuggerStepThrough]
         internal static unsafe int _initatexit_app_domain()
         {
-            bool p = true;
             unsafe
             {
-                if (AllocateGlobalLock() == p)
+                if (AllocateGlobalLock())
                 {
-                    var gl = Marshal.AllocHGlobal(128);
-                    __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(gl.ToPointer());
+                    var exitList = Marshal.AllocHGlobal(128);
+                    __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(exitList.ToPointer());
                     __onexitend_app_domain = __onexitbegin_app_domain;
                     __exit_list_size_app_domain = 32u;
                 }
