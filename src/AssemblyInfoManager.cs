@@ -495,7 +495,7 @@ namespace DotNetAdapterManagedSupport
                 finally
                 {
                     if (appDomainHolder != null)
-                        ((IDisposable)appDomainHolder).Dispose();
+                        appDomainHolder.Dispose();
                 }
             }
             catch (Exception exception)
@@ -586,7 +586,7 @@ namespace DotNetAdapterManagedSupport
                 TSManagedAppDomainHolder appDomainHolder = prefetchArgs.mAppDomainHolder;
 
                 if (appDomainHolder != null)
-                    ((IDisposable)appDomainHolder).Dispose();
+                    appDomainHolder.Dispose();
             }
         }
 

@@ -6,25 +6,25 @@ namespace DotNetAdapterManagedSupport
     {
         public static List<string> GetGACAssemblyStrongNames()
         {
-            List<string> list = new List<string>();
-            GACList.GetGACAssemblyNamesWithFusion(list, 2U);
-            GACList.GetGACAssemblyNamesWithFusion(list, 4U);
-            list.Sort();
-            int i = list.Count - 1;
+            List<string> strongNames = new List<string>();
+            GACList.GetGACAssemblyNamesWithFusion(strongNames, Fusion.ASM_CACHE_GAC);
+            GACList.GetGACAssemblyNamesWithFusion(strongNames, 4U);
+            strongNames.Sort();
+            int i = strongNames.Count - 1;
             if (i >= 1)
             {
                 do
                 {
-                    int num = i - 1;
-                    if (list[num] == list[i])
+                    int previous = i - 1;
+                    if (strongNames[previous] == strongNames[i])
                     {
-                        list.RemoveAt(i);
+                        strongNames.RemoveAt(i);
                     }
-                    i = num;
+                    i = previous;
                 }
                 while (i >= 1);
             }
-            return list;
+            return strongNames;
         }
     }
 }

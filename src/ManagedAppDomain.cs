@@ -30,14 +30,12 @@ namespace DotNetAdapterManagedSupport
 
         public AppDomain GetAppDomain()
         {
-            int appDomainId = mAppDomainId;
-
-            if (AppDomain.CurrentDomain.Id == appDomainId)
+            if (AppDomain.CurrentDomain.Id == mAppDomainId)
             {
                 return AppDomain.CurrentDomain;
             }
 
-            return TSAppDomainManager.gManager.GetAppDomain(appDomainId);
+            return TSAppDomainManager.gManager.GetAppDomain(mAppDomainId);
         }
 
         public TSAppDomainExecutor GetTSAppDomainExecutor()

@@ -23,8 +23,7 @@ namespace DotNetAdapterManagedSupport
 					mErrorMessage = mErrorMessage + "\n" + exceptionInner.Message;
 				} while ((exceptionInner = exceptionInner.InnerException) != null);
 			}
-			DateTime utcNow = DateTime.UtcNow;
-			mTimeRecordCreated = utcNow;
+			mTimeRecordCreated = DateTime.UtcNow;
 		}
 
 		[return: MarshalAs(UnmanagedType.U1)]

@@ -38,7 +38,7 @@ namespace DotNetAdapterManagedSupport
             if (ptr != null)
             {
                 Module1.DestroyUnmanagedDataForThisPtrHolder(ptr);
-                Module1.delete((void*)ptr, 24U);
+                Module1.delete(ptr, 24U);
             }
         }
 
@@ -62,7 +62,7 @@ namespace DotNetAdapterManagedSupport
         {
             ThisPtrHolder thisPtrHolder = new ThisPtrHolder();
             UnmanagedDataForThisPtrHolder* ptr = (UnmanagedDataForThisPtrHolder*)((void*)this.mUnmanagedData);
-            UnmanagedDataForThisPtrHolder* ptr2 = (UnmanagedDataForThisPtrHolder*)((void*)thisPtrHolder.mUnmanagedData);
+            UnmanagedDataForThisPtrHolder* clonePtr = (UnmanagedDataForThisPtrHolder*)((void*)thisPtrHolder.mUnmanagedData);
             thisPtrHolder.mStructAssemblyInfo = this.mStructAssemblyInfo;
             thisPtrHolder.mStructDefInfo = this.mStructDefInfo;
             thisPtrHolder.mCallManager = this.mCallManager;
@@ -70,10 +70,10 @@ namespace DotNetAdapterManagedSupport
             thisPtrHolder.mFieldOwnerInstance = this.mFieldOwnerInstance;
             thisPtrHolder.mThisPtrAsDotNetObject = this.mThisPtrAsDotNetObject;
             thisPtrHolder.mAPIArgumentsWrapper = this.mAPIArgumentsWrapper;
-            Module1.UnknownPtrAssign((IUnknownPtr*)ptr2, (IUnknownPtr*)ptr);
-            Module1.TestObjectRefAssign((TestObjectRef*)((byte*)ptr2 + 4), (TestObjectRef*)((byte*)ptr + 4));
-            *(int*)((byte*)ptr2 + 8) = *(int*)((byte*)ptr + 8);
-            Module1.DynamicStringAssign((DynamicString*)((byte*)ptr2 + 12), (DynamicString*)((byte*)ptr + 12));
+            Module1.UnknownPtrAssign((IUnknownPtr*)clonePtr, (IUnknownPtr*)ptr);
+            Module1.TestObjectRefAssign((TestObjectRef*)((byte*)clonePtr + 4), (TestObjectRef*)((byte*)ptr + 4));
+            *(int*)((byte*)clonePtr + 8) = *(int*)((byte*)ptr + 8);
+            Module1.DynamicStringAssign((DynamicString*)((byte*)clonePtr + 12), (DynamicString*)((byte*)ptr + 12));
             return thisPtrHolder;
         }
 
@@ -92,25 +92,24 @@ namespace DotNetAdapterManagedSupport
                 if (this.mStructDefInfo != null)
                 {
                     DotNetArgumentWrapper dotNetArgumentWrapper = new DotNetArgumentWrapper(this.mAPIArgumentsWrapper, 0);
-                    bool flag = false;
+                    bool processed = false;
                     try
                     {
                         this.mCallManager.ProcessOutputStructArgument(appDomainHolder, managedOutputStructObj, *(int*)((byte*)ptr + 8), Module1.TestObjectRefGet((TestObjectRef*)((byte*)ptr + 4)), dotNetArgumentWrapper, (String*)((byte*)ptr + 12), this.mStructAssemblyInfo, this.mStructDefInfo, sequenceContext, 0);
-                        flag = true;
+                        processed = true;
                     }
                     finally
                     {
-                        if (!flag)
+                        if (!processed)
                         {
-                            ((IDisposable)dotNetArgumentWrapper).Dispose();
+                            dotNetArgumentWrapper.Dispose();
                         }
                     }
-                    ((IDisposable)dotNetArgumentWrapper).Dispose();
+                    dotNetArgumentWrapper.Dispose();
                 }
-                FieldInfo mFieldInfoIfStructIsFromFieldGet = this.mFieldInfoIfStructIsFromFieldGet;
-                if (mFieldInfoIfStructIsFromFieldGet != null)
+                if (this.mFieldInfoIfStructIsFromFieldGet != null)
                 {
-                    mFieldInfoIfStructIsFromFieldGet.SetValue(this.mFieldOwnerInstance, managedOutputStructObj);
+                    this.mFieldInfoIfStructIsFromFieldGet.SetValue(this.mFieldOwnerInstance, managedOutputStructObj);
                 }
             }
         }
