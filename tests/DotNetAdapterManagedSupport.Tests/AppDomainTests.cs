@@ -95,9 +95,13 @@ namespace DotNetAdapterManagedSupport.Tests
             return Environment.GetEnvironmentVariable(kUnloadedVariable) == appDomainName;
         }
 
+        // Releases the reference it takes, so that no test depends on the order the others run in.
         private TSAppDomainExecutor LocalExecutor()
         {
-            return TSAppDomainManager.GetTSAppDomainExecutor(Manager.AcquireExistingAppDomain(AppDomain.CurrentDomain));
+            int id = Manager.AcquireExistingAppDomain(AppDomain.CurrentDomain);
+            TSAppDomainExecutor executor = TSAppDomainManager.GetTSAppDomainExecutor(id);
+            Manager.ReleaseAppDomain(id);
+            return executor;
         }
 
         private static void RegisterUninitializerInThisDomain()
@@ -106,7 +110,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job10_NamedAppDomainIsSharedAndUnloadedOnItsLastRelease()
+        public void NamedAppDomainIsSharedAndUnloadedOnItsLastRelease()
         {
             int id = Manager.AcquireAppDomain("SharedTestDomain", false);
             int existingId = 0;
@@ -133,7 +137,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job10_PrivateAppDomainWithRemotingIsNotFoundByName()
+        public void PrivateAppDomainWithRemotingIsNotFoundByName()
         {
             int id = Manager.CreateNewPrivateAppDomain("PrivateTestDomain", true);
             int existingId = 0;
@@ -148,7 +152,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job10_HolderReleasesItsAppDomain()
+        public void HolderReleasesItsAppDomain()
         {
             using (TSManagedAppDomainHolder holder = new TSManagedAppDomainHolder("HeldTestDomain", false, false))
             {
@@ -164,7 +168,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job10_ExistingAppDomainUsesTheLocalExecutorAndIsNotUnloaded()
+        public void ExistingAppDomainUsesTheLocalExecutorAndIsNotUnloaded()
         {
             int id = Manager.AcquireExistingAppDomain(AppDomain.CurrentDomain);
 
@@ -179,7 +183,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job11_FreeingAHandleDisposesAsAsked()
+        public void FreeingAHandleDisposesAsAsked()
         {
             TSAppDomainExecutor executor = LocalExecutor();
             DisposeCounter kept = new DisposeCounter(), disposed = new DisposeCounter(), element = new DisposeCounter(), nestedElement = new DisposeCounter();
@@ -198,7 +202,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job11_HandlesShowAndCompareTheirObjects()
+        public void HandlesShowAndCompareTheirObjects()
         {
             TSAppDomainExecutor executor = LocalExecutor();
             object first = new Describes();
@@ -225,7 +229,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job12_GarbageIsCollectedOnTheIntervalAndOnRequest()
+        public void GarbageIsCollectedOnTheIntervalAndOnRequest()
         {
             Manager.SetGCInterval(100);
             Assert.Equal(100, Manager.GetGCInterval());
@@ -244,7 +248,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job15_GacListHoldsSortedDistinctStrongNames()
+        public void GacListHoldsSortedDistinctStrongNames()
         {
             List<string> names = GACList.GetGACAssemblyStrongNames();
 
@@ -253,7 +257,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job16_ExecutionReachesTheEngineThroughTheHandle()
+        public void ExecutionReachesTheEngineThroughTheHandle()
         {
             TSAppDomainExecutor executor = LocalExecutor();
             IntPtr executionManager = executor.AllocateObjectHandle(new ExecutionManager());
@@ -269,7 +273,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public unsafe void Job17_OnlyAStructThisPtrNeedsUpdating()
+        public unsafe void OnlyAStructThisPtrNeedsUpdating()
         {
             // The constructor allocates in the engine: a holder without its native block still shows the rule.
             ThisPtrHolder holder = (ThisPtrHolder)FormatterServices.GetUninitializedObject(typeof(ThisPtrHolder));
@@ -284,7 +288,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job18_ModuleUninitializerRunsWhenItsAppDomainUnloads()
+        public void ModuleUninitializerRunsWhenItsAppDomainUnloads()
         {
             Environment.SetEnvironmentVariable(kUninitializerVariable, null);
             AppDomain child = TestHost.CreateChildDomain("UninitializedTestDomain");

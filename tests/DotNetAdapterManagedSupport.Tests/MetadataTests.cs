@@ -21,7 +21,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job01_CreateAssemblyInfoReadsTheAssemblysTypes()
+        public void CreateAssemblyInfoReadsTheAssemblysTypes()
         {
             TSAssemblyInfo info = new TSMetaDataRetriever().CreateAssemblyInfo(TestHost.SamplesId.mStrongNameOrPath, false);
 
@@ -34,7 +34,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job02_CachedInfoIsReadAgainAfterUnloadingAllModulesOrClearingTheCache()
+        public void CachedInfoIsReadAgainAfterUnloadingAllModulesOrClearingTheCache()
         {
             TSAssemblyInfo first = TestHost.ReadSamples();
             Assert.Same(first, TestHost.ReadSamples());
@@ -53,7 +53,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job02_RewrittenAssemblyFileIsReadAgain()
+        public void RewrittenAssemblyFileIsReadAgain()
         {
             TSAssemblyId id = new TSAssemblyId(TestHost.WriteLinkedAssemblies()[0], false);
             TSAssemblyInfo first = TestHost.Manager.GetAssemblyInfo_CallFromMetaDataAppDomainOnly(id);
@@ -64,7 +64,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job02_LoadFailureIsRecordedForOneSecond()
+        public void LoadFailureIsRecordedForOneSecond()
         {
             TSAssemblyId id = new TSAssemblyId(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".dll"), false);
 
@@ -94,7 +94,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job02_OpeningAnAssemblyPrefetchesTheAssembliesItRefersTo()
+        public void OpeningAnAssemblyPrefetchesTheAssembliesItRefersTo()
         {
             string[] paths = TestHost.WriteLinkedAssemblies();
             IntPtr handle = TestHost.Manager.GetAssemblyInfoAsIntPtr(new TSAssemblyId(paths[0], false));
@@ -117,7 +117,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job03_HandleApiReadsAssemblyClassMemberParameterAndTypeInfo()
+        public void HandleApiReadsAssemblyClassMemberParameterAndTypeInfo()
         {
             AssemblyInfoManager manager = TestHost.Manager;
             IntPtr assembly = manager.GetAssemblyInfoAsIntPtr(TestHost.SamplesId);
@@ -150,7 +150,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job03_TypeNotInTheAssemblyIsAnErrorNamingIt()
+        public void TypeNotInTheAssemblyIsAnErrorNamingIt()
         {
             TSAssemblyInfo info = TestHost.ReadSamples();
 
@@ -166,7 +166,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job04_CallPathEndsInTheAssemblyOfTheLastReturnedType()
+        public void CallPathEndsInTheAssemblyOfTheLastReturnedType()
         {
             string[] paths = TestHost.WriteLinkedAssemblies();
             TSAssemblyId root = new TSAssemblyId(paths[0], false);
@@ -177,7 +177,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job04_CallPathThroughAnUnknownOrUncallableMemberIsAnError()
+        public void CallPathThroughAnUnknownOrUncallableMemberIsAnError()
         {
             TSAssemblyInfo info = TestHost.ReadSamples();
             string[] classNames = { kSamples + "SampleClass" };
@@ -192,7 +192,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job05_ClassNamesAreShortenedAndTagged()
+        public void ClassNamesAreShortenedAndTagged()
         {
             string[] typeNames = null, displayNames = null;
             TestHost.ReadSamples().GetClassNames(ref typeNames, ref displayNames);
@@ -207,7 +207,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job05_MemberNamesListInstanceMembersThenConstructorsAndStaticMembers()
+        public void MemberNamesListInstanceMembersThenConstructorsAndStaticMembers()
         {
             TSClassInfo sampleClass = TestHost.SampleClass("SampleClass");
 
@@ -229,7 +229,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job05_InterfaceMembersIncludeInheritedOnesAndMarkClashes()
+        public void InterfaceMembersIncludeInheritedOnesAndMarkClashes()
         {
             TSClassInfo both = TestHost.SampleClass("IBoth");
 
@@ -242,7 +242,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job06_MemberByNameFindsOverloadsAndFallsBackToGetAndSet()
+        public void MemberByNameFindsOverloadsAndFallsBackToGetAndSet()
         {
             TSClassInfo sampleClass = TestHost.SampleClass("SampleClass");
             bool ambiguous = false;
@@ -260,7 +260,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job06_MemberThatNeedsAnUnloadableTypeIsFoundByItsPlainName()
+        public void MemberThatNeedsAnUnloadableTypeIsFoundByItsPlainName()
         {
             // Mono cannot load a type whose members name a missing assembly, so this member is made as the
             // retriever makes it on the .NET Framework: named with the " {Requires Unloadable Type}" postfix.
@@ -281,7 +281,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job06_SignaturesShowArraysByRefAndClosedGenerics()
+        public void SignaturesShowArraysByRefAndClosedGenerics()
         {
             TSClassInfo sampleClass = TestHost.SampleClass("SampleClass");
 
@@ -295,7 +295,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job06_StructFieldsAndEnumValuesKeepTheirDeclaration()
+        public void StructFieldsAndEnumValuesKeepTheirDeclaration()
         {
             TSAssemblyInfo info = TestHost.ReadSamples();
 
@@ -308,7 +308,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job07_HelpStringsComeFromTheXmlDocumentation()
+        public void HelpStringsComeFromTheXmlDocumentation()
         {
             AssemblyInfoManager manager = TestHost.Manager;
             IntPtr assembly = manager.GetAssemblyInfoAsIntPtr(TestHost.SamplesId);

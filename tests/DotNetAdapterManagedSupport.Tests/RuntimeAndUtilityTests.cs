@@ -22,7 +22,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job08_RuntimeInfoLoadsClassesOnDemand()
+        public void RuntimeInfoLoadsClassesOnDemand()
         {
             RuntimeAssemblyInfoManager manager = RuntimeAssemblyInfoManager.GetManager();
             TSAssemblyInfo info = manager.GetAssemblyInfo(TestHost.SamplesId);
@@ -48,7 +48,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public unsafe void Job09_ParameterTypeHelpersFindStructsEnumsAndArrayElements()
+        public unsafe void ParameterTypeHelpersFindStructsEnumsAndArrayElements()
         {
             TSAssemblyInfo info = TestHost.ReadSamples();
             TSClassInfo sampleClass = info.GetClassInfoByName(kSamples + "SampleClass", true);
@@ -89,7 +89,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job13_ResourceStringsAreFilledIn()
+        public void ResourceStringsAreFilledIn()
         {
             Assert.Equal("Error 3: ", ManagedToUnmanagedUtilities.GetRString("ERR_DESCR", "ERROR_PREFIX", "3"));
             Assert.Equal("Reference to a A object: B", ManagedToUnmanagedUtilities.GetRString("DOTNET_ADAPTER", "OBJ_REF_DISPLAY_STRING_WITH_TOSTRING", "A", "B", "C", "D"));
@@ -121,7 +121,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job13_EngineErrorsKeepTheirCodeAcrossAppDomains()
+        public void EngineErrorsKeepTheirCodeAcrossAppDomains()
         {
             Exception inner = new InvalidOperationException("inner");
             ManagedTEException local = Assert.Throws<ManagedTEException>(() => ManagedToUnmanagedUtilities.ThrowManagedTEException("Failed.", TEError.kTEErrorOperationFailed, inner));
@@ -143,7 +143,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job14_ArrayIndicesVisitEveryElementFromTheLowerBounds()
+        public void ArrayIndicesVisitEveryElementFromTheLowerBounds()
         {
             Array array = Array.CreateInstance(typeof(int), new[] { 2, 2 }, new[] { 1, 5 });
             int[] indices = null;
@@ -160,7 +160,7 @@ namespace DotNetAdapterManagedSupport.Tests
         }
 
         [Fact]
-        public void Job14_TypesConvertToTestStandTypes()
+        public void TypesConvertToTestStandTypes()
         {
             Assert.Equal(TSDotNetTypes.Void, TSUtilities.ConvertTypeToTestStandType(null));
             Assert.Equal(TSDotNetTypes.Void, TSUtilities.ConvertTypeToTestStandType(typeof(void)));
