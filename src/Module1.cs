@@ -1152,7 +1152,7 @@ using DotNetAdapterManagedSupport;
                 for (int index = 0; index < parameters.Length; index++)
                 {
                     Type parameterType = parameters[index].ParameterType;
-                    string typeName = parameterType.FullName.Replace("+", ".");
+                    string typeName = GetTypeDisplayName(parameterType);
                     if (typeName.EndsWith("&", StringComparison.Ordinal))
                     {
                         typeName = string.Concat(typeName.Substring(0, typeName.Length - 1), "@");
