@@ -2056,7 +2056,7 @@ using DotNetAdapterManagedSupport;
                             catch (OutOfMemoryException)
                             {
                                 IntPtr _Ptr;
-                                var sz = new IntPtr((int)(*__pexit_list_size) * 4 + 8);
+                                var sz = new IntPtr((int)(*__pexit_list_size) * 4 + 16);
                                 _Ptr = new IntPtr(begin);
                                 fallbackList = Marshal.ReAllocHGlobal(_Ptr, sz);
                                 end = ((delegate*<void>*)((((uint)fallbackList.ToPointer()) - ((uint)begin)) + ((uint)end)));
